@@ -1,0 +1,16 @@
+using System;
+
+/// <summary>
+/// Resource access keyed by WealthType; AddLocally takes an explicit timestamp instead of the
+/// current time.
+/// </summary>
+public interface PlayerWealth
+{
+  int Get(WealthType resourceType);
+  void Set(WealthType resourceType, int amount);
+  bool HasEnchant(WealthType itemType);
+  void GiveEnchant(WealthType itemType);
+  bool Consume(WealthType resourceType, int value, TransactionType type);
+  DateTime LastHeartIncrease { get; set; }
+  void AddLocally(WealthType key, int amount, TransactionType txType, DateTime when);
+}
