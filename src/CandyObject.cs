@@ -34,13 +34,6 @@ public enum ItemKind
     None
 }
 
-public enum CandyWorkflow
-{
-    OnBoard,
-    Dropped,
-    Pinball
-}
-
 /// <summary>
 /// Base for every board piece. It sits in one Cell while OnBoard, falls under physics once Dropped,
 /// and after collection bounces as Pinball until it leaves the pinball area.

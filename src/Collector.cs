@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum CollectorType
-{
-    Bottle,
-    Pot,
-    Jar,
-    Cup
-}
-
 /// <summary>
 /// The label shows this collector type's score. Every catch adds that score and emits 25 particles.
 /// </summary>

@@ -42,11 +42,11 @@ public class EditorGui
 		enumToWin = new DictionaryFixed<int, WinCondition> ();
 		winToEnum = new DictionaryFixed<WinCondition, int> ();
 		counter = 0;
-		// Indices are assigned in enum order with Default skipped, so button index n is the n-th
-		// condition that is not Default.
+		// Indices are assigned in enum order with None skipped, so button index n is the n-th
+		// condition that is not None.
 		foreach (WinCondition winCondition in Enum.GetValues(typeof(WinCondition))) {
-			// NOTE: Ignore WinCondition.Default.
-			if (winCondition == WinCondition.Default) {
+			// NOTE: Ignore WinCondition.None.
+			if (winCondition == WinCondition.None) {
 				continue;
 			}
 			string key = string.Format ("Win{0}", winCondition);

@@ -144,10 +144,12 @@ public enum FinishState
 
 public enum GameKind
 {
+  Undefined,
   Dev,
   Campaign,
   Editor,
   RandomServerLevel,
+  Training,
 }
 
 public enum GameType
@@ -178,27 +180,6 @@ public enum GoldPack
   Pack200,
   Pack500,
   Pack1000,
-}
-
-/// <summary>
-/// Numbers are explicit and 11 is skipped; of all these kinds, only Normal has a colour in
-/// CandyHelper.
-/// </summary>
-public enum ItemKind
-{
-  None = 0,
-  Normal = 1,
-  Bomb = 2,
-  Infected = 3,
-  HiddenColor = 4,
-  Death = 5,
-  Linked = 6,
-  Obstacle = 7,
-  AnyColor = 8,
-  Mirror1 = 9,
-  Mirror2 = 10,
-  Lock = 12,
-  Explosive = 13,
 }
 
 public enum Language

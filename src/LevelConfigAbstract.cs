@@ -52,7 +52,7 @@ public class LevelConfigAbstract : MonoBehaviour
 		Utils.LimitLength(author, AuthorMaxLength);
 		Utils.LimitLength(authorEmail, AuthorEmailMaxLength);
 		Utils.LimitLength(description, DescriptionMaxLength);
-		if (WinCondition == WinCondition.Undefined)
+		if (WinCondition == WinCondition.None)
 		{
 			WinCondition = WinCondition.Scores;
 		}
@@ -95,7 +95,7 @@ public class LevelConfigAbstract : MonoBehaviour
 		get
 		{
 			// Moves take precedence over time when both limits are set.
-			return (!IsMoveLimit) ? (IsTimeLimit ? LoseConditionForLevelArrange.Time : LoseConditionForLevelArrange.Undefined) : LoseConditionForLevelArrange.Moves;
+			return (!IsMoveLimit) ? (IsTimeLimit ? LoseConditionForLevelArrange.Time : LoseConditionForLevelArrange.None) : LoseConditionForLevelArrange.Moves;
 		}
 	}
 

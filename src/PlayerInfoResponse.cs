@@ -1,20 +1,52 @@
+using Boomlagoon.JSON;
+
 /// <summary>
-/// Plain data holder for an opponent's name, photo and rating; ToString is used for logging.
+/// Plain data holder for a player's nick, photo and rating; ToString is used for logging.
 /// </summary>
-public class OpponentInfoResponse
+public class PlayerInfoResponse : RequestDecoder<PlayerInfoResponse>
 {
-    public string name;
+    public string nick;
     public string photo;
     public int rating;
 
-    public OpponentInfoResponse()
+    public PlayerInfoResponse()
     {
 
     }
 
     public override string ToString()
     {
-        return string.Format("Name: {0}, Photo: {1}, Rating: {2}", name, photo, rating);
+        return string.Format("Name: {0}, Photo: {1}, Rating: {2}", nick, photo, rating);
+    }
+
+    public static PlayerInfoResponse Deserialize(string s)
+    {
+        return PlayerInfoResponse.DeserializeJson(Boomlagoon.JSON.JsonObject.Parse(s));
+    }
+
+    public static PlayerInfoResponse DeserializeJson(JsonObject source)
+    {
+        if (source == null) return null;
+        PlayerInfoResponse response = new PlayerInfoResponse();
+        response.nick = source.GetString("nick");
+        response.photo = source.GetString("photo");
+        response.rating = (int)source.GetLong("rating");
+        return response;
+    }
+
+    public override string Serialize()
+    {
+        return SerializeJson().ToString();
+    }
+
+    public JsonObject SerializeJson()
+    {
+        JsonObject jsonObject = new JsonObject();
+        jsonObject.Add("_t", (JSONValue)"PlayerInfoResponse");
+        jsonObject.Add("nick", (JSONValue)this.nick);
+        jsonObject.Add("photo", (JSONValue)this.photo);
+        jsonObject.Add("rating", (JSONValue)this.rating);
+        return jsonObject;
     }
 }
 

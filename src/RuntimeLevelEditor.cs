@@ -149,7 +149,7 @@ public class RuntimeLevelEditor : MonoBehaviour
                         EditorGui.DrawEditor(level,
                             new Vector2(Screen.width, Screen.height),
                             GetTexture2D, GamePrefabs.instance,
-                            () => { Save(level); });
+                            () => { Save(level); }, 30, skin);
                     }
                     break;
             }

@@ -20,7 +20,7 @@ public abstract class StandalonePaymentService : AbstractPaymentService {
 	public override void ProcessGift(GiftResponse giftResponse)
 	{
 		var type = giftResponse.type;
-		if (type == GiftType.Life) 
+		if (type == GiftType.LIFE) 
 		{
 			Wealth.AddLocally(WealthType.LIVES, 1, TransactionType.LifeGift, DateTime.UtcNow);
 		}

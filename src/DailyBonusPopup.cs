@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The chained daily bonus: its day and its reward. Prefab "DailyBonusPopup": UILabels "Title",
+/// "Day" and "Text", buttons "CollectButton" and optionally "CloseButton". Either button closes it
+/// and runs onCollect, which applies the bonus.
+/// </summary>
+public class DailyBonusPopup : IngamePopup
+{
+	public static void ShowPopup(BonusResponse bonus, Action onCollect)
+	{
+		DailyBonusPopup popup = Show<DailyBonusPopup>(onCollect);
+		if (popup == null)
+		{
+			return;
+		}
+		SetLabel(popup.transform, "Title", Localization.Get("DailyBonusTitle"));
+		SetLabel(popup.transform, "Day", string.Format(Localization.Get("DailyBonusDay"), bonus.day));
+		SetLabel(popup.transform, "Text", string.Format(Localization.Get("Reward" + bonus.rewardType), bonus.amount));
+		SetClick(popup.transform, "CollectButton", popup.Close);
+	}
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// A player's scores in every campaign, as carried in FriendInfoResponse.campaigns.
+/// </summary>
+public class LevelsStatus
+{
+	public DictionaryFixed<Campaign, CampaignInfo> levels;
+
+	public LevelsStatus()
+	{
+	}
+}

@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The level's target. Prefab "MissionPopup": UILabels "Title" (the level number) and "Text" (the
+/// full target text), buttons "OkButton" and optionally "CloseButton".
+/// </summary>
+public class MissionPopup : IngamePopup
+{
+	public static void ShowPopup(LevelConfig level, Action onClose)
+	{
+		if (level == null)
+		{
+			Debug.LogError("MissionPopup: no level");
+			if (onClose != null)
+			{
+				onClose();
+			}
+			return;
+		}
+		MissionPopup popup = Show<MissionPopup>(onClose);
+		if (popup == null)
+		{
+			return;
+		}
+		SetLabel(popup.transform, "Title", string.Format(Localization.Get("MissionTitle"), CampaignLevelIndex.GetLevelNumber(level)));
+		SetLabel(popup.transform, "Text", level.GetFullTargetText());
+		SetClick(popup.transform, "OkButton", popup.Close);
+	}
+}
