@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class SceneBuilder
+public static partial class SceneBuilder
 {
 	static readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
 

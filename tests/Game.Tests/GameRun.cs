@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
+using Debug = UnityEngine.Debug;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// Runs the game as the host does: its settings, its scenes and its frame loop.
+/// Runs the game as the host does: its settings, its scenes and its frame loop, in this process or
+/// as a host process of its own; and the server stand-in on a free loopback port.
 public static class GameRun
 {
 	public static readonly List<string> Log = new List<string>();
@@ -15,9 +20,8 @@ public static class GameRun
 	public static void Start(string partner)
 	{
 		Debug.handler = delegate(LogType type, string message) { Log.Add(type + ": " + message); };
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
 		Dictionary<string, string> settings = new Dictionary<string, string>();
-		settings["prefs"] = prefs;
+		settings["prefs"] = TempFile("prefs");
 		settings["partner"] = partner;
 		settings["server"] = "http://127.0.0.1:1";
 		HostProgram.Configure(settings);
@@ -28,5 +32,44 @@ public static class GameRun
 	public static void Frames(float seconds)
 	{
 		HostProgram.Wait(seconds);
+	}
+
+	public static string TempFile(string name)
+	{
+		return Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N") + ".json");
+	}
+
+	/// A server stand-in of its own on a free port; returns its base address.
+	public static string StartServer(out GameServer server)
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		server = new GameServer(port);
+		Routes.AddAll(server, new ServerState());
+		server.Start();
+		return "http://127.0.0.1:" + port;
+	}
+
+	/// Runs the host program as a player would, with its settings and a command script; returns
+	/// everything it printed.
+	public static string RunHost(string script, params string[] settings)
+	{
+		string scriptFile = TempFile("script");
+		File.WriteAllText(scriptFile, script);
+		ProcessStartInfo info = new ProcessStartInfo("dotnet");
+		info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+		info.ArgumentList.Add("--script");
+		info.ArgumentList.Add(scriptFile);
+		foreach (string s in settings) info.ArgumentList.Add(s);
+		info.RedirectStandardOutput = true;
+		info.WorkingDirectory = Path.GetTempPath();
+		using (Process process = Process.Start(info))
+		{
+			string output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			return output;
+		}
 	}
 }
