@@ -190,7 +190,7 @@ PintHelper.PopMemberName();
 			levelProgress.MaxScores = Mathf.Max (levelProgress.MaxScores, scores);
 		}
 
-		CompleteLevel (The.level, scores);
+		CompleteLevel (CampaignConfig.GetCampaign (campaign).GetLevelByIndex (levelIndex), scores);
         
 		Saves.SaveProgressToServer ();
 	}
