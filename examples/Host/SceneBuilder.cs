@@ -139,7 +139,7 @@ public static partial class SceneBuilder
 		EventDelegate.Add(logic.horizontalScrollBar.onChange, logic.HorizonatalScroll);
 		logic.MapFriendPrefab = AvatarPrefab("MapFriend");
 		logic.MapMePrefab = AvatarPrefab("MapMe");
-		logic.prefabConfig = new List<PrefabConfig>();
+		logic.prefabConfig = Popups();
 		AllLevels levels = Prefab("AllLevels").AddComponent<AllLevels>();
 		for (int i = 1; i <= MapLevels; i++) levels.levelFiles.Add(string.Format("Levels/FirstCampaign{0:00}", i));
 		logic.levelsPrefab = levels;

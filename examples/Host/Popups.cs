@@ -1,0 +1,32 @@
+// The popup prefabs the scenes list for PrefabLibrary (WorldMapLogic.prefabConfig). PrefabLibrary
+// keeps them across scene loads, so the game scene's popups come from this list too.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class SceneBuilder
+{
+	static List<PrefabConfig> Popups()
+	{
+		List<PrefabConfig> list = new List<PrefabConfig>();
+		list.Add(PopupPrefab("InviteFriendsSimplePopup", "Text", "InviteButton", "CloseButton"));
+		list.Add(PopupPrefab("LoginPopup", "Text", "FacebookLoginButton", "GoogleLoginButton", "OkLoginButton", "CloseButton"));
+		return list;
+	}
+
+	/// A popup prefab under its name (the popup's class name or the name it is shown by), with one
+	/// child per name its class expects: a button for a name ending in "Button", a UISprite for
+	/// "Icon", a UILabel otherwise. The popup's class adds its component to the clone it shows.
+	public static PrefabConfig PopupPrefab(string name, params string[] children)
+	{
+		PrefabConfig config = new PrefabConfig();
+		config.name = name;
+		config.prefab = Prefab(name);
+		foreach (string child in children)
+		{
+			if (child.EndsWith("Button")) Button(child, config.prefab);
+			else if (child == "Icon") Make(child, config.prefab).AddComponent<UISprite>();
+			else Label(child, config.prefab);
+		}
+		return config;
+	}
+}
