@@ -95,8 +95,13 @@ public class HostProgram
 			else if (!GUI.ClickText(rest)) Console.WriteLine("no such control: " + rest);
 			break;
 		case "type":
-			int split = rest.IndexOf(' ');
-			if (!GUI.TypeText(split < 0 ? rest : rest.Substring(0, split), split < 0 ? "" : rest.Substring(split + 1)))
+			// The longest label that names a text field wins, so labels may hold spaces.
+			int split = rest.Length;
+			while (split > 0 && !GUI.TypeText(rest.Substring(0, split), split < rest.Length ? rest.Substring(split + 1) : ""))
+			{
+				split = rest.LastIndexOf(' ', split - 1);
+			}
+			if (split <= 0)
 			{
 				Console.WriteLine("no text field after: " + rest);
 			}
@@ -131,6 +136,8 @@ public class HostProgram
 		{
 			if (Time.timeScale <= 0 && frames >= seconds / FrameTime) break;
 			if (Time.timeScale > 0 && Time.time >= end) break;
+			// While the game waits for the network, frames take their real time, as in Unity.
+			if (HTTP.Request.inFlight > 0) System.Threading.Thread.Sleep((int)(FrameTime * 1000));
 			Engine.Step(FrameTime);
 			frames++;
 		}

@@ -35,6 +35,8 @@ namespace HTTP
 		private bool sent;
 
 		public volatile bool isDone;
+		// Requests sent and not yet answered; a host paces its frames to real time meanwhile.
+		public static int inFlight;
 		public Response response;
 		public Exception exception;
 
@@ -55,6 +57,7 @@ namespace HTTP
 			if (sent)
 				return;
 			sent = true;
+			System.Threading.Interlocked.Increment(ref inFlight);
 			if (LogAllRequests)
 				UnityEngine.Debug.Log("HTTP request: " + InfoString(VerboseLogging));
 			Task.Run(new Action(Run));
@@ -94,6 +97,7 @@ namespace HTTP
 				exception = e;
 			}
 			isDone = true;
+			System.Threading.Interlocked.Decrement(ref inFlight);
 			if (LogAllRequests)
 				UnityEngine.Debug.Log("HTTP answer: " + InfoString(VerboseLogging));
 		}
