@@ -410,7 +410,7 @@ public class LevelConfig : LevelConfigBoard
 	/// <summary>
 	/// Adds rows until stored index row + offsetY exists, then tops up every row from offsetY
 	/// onward to its width plus offsetX. Rows stored before offsetY are not padded. Row parity here
-	/// uses the stored index.
+	/// is the shown row's, as GetCell reads it.
 	/// </summary>
 	void CheckSize(int row = 0)
 	{
@@ -420,7 +420,7 @@ public class LevelConfig : LevelConfigBoard
 		}
 		for(int i = offsetY; i < rows.Count; ++i)
 		{
-			while(rows[i].cells.Count < GetNumberOfColumnsForRow(i) + offsetX)
+			while(rows[i].cells.Count < GetNumberOfColumnsForRow(i - offsetY) + offsetX)
 			{
 				rows[i].cells.Add(GetDefaultCell());
 			}

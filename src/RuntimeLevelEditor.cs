@@ -308,7 +308,7 @@ public class RuntimeLevelEditor : MonoBehaviour
         {
             // Added under FullName after the random uid is assigned; Add throws if that name is
             // already taken.
-            level = EditorGui.CreateNewLevel(numberOfColumns, numberOfRows);
+            level = EditorGui.CreateNewLevel(numberOfRows, numberOfColumns);
             level.author = author;
             level.authorEmail = authorEmail;
             level.description = description;
