@@ -95,8 +95,9 @@ public abstract class AbstractPaymentService : MonoBehaviour
 			ErrorException error = ex2;
 			Debug.LogWarning(Time.time + ": Error" + error);
 			StatisticCollector.Error(LogType.Error, error.error, "RequestAuthCoroutine");
-			// Errors the check handles fully end the coroutine here, with no retry; only
-			// "Signature is wrong" falls through to SetReady and then the retry loop.
+			// Errors the check handles fully end the coroutine here (wrong credentials start a new
+			// one without them); only "Signature is wrong" falls through to SetReady and then the
+			// retry loop.
 			if (RequestAuthCoroutineCheckError(request, error))
 			{
 				yield break;
@@ -181,6 +182,7 @@ public abstract class AbstractPaymentService : MonoBehaviour
 			if (ex.error == "LoginCredentialsWrong")
 			{
 				loginCredintialsWrong = true;
+				StartCoroutine(RequestAuthCoroutine(request));
 			}
 			return true;
 		case "Signature is wrong":

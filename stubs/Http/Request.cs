@@ -1,4 +1,5 @@
-// Stand-in for UniWeb's HTTP.Request: sends a real HTTP request with a shared HttpClient on a background task.
+// Stand-in for UniWeb's HTTP.Request: sends a real HTTP request with a shared HttpClient on a background task;
+// WaitForResponse waits for its answer.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,6 +34,7 @@ namespace HTTP
 		private readonly byte[] bytes;
 		private readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
 		private bool sent;
+		private Task task;
 
 		public volatile bool isDone;
 		public Response response;
@@ -57,7 +59,7 @@ namespace HTTP
 			sent = true;
 			if (LogAllRequests)
 				UnityEngine.Debug.Log("HTTP request: " + InfoString(VerboseLogging));
-			Task.Run(new Action(Run));
+			task = Task.Run(new Action(Run));
 		}
 
 		private void Run()
@@ -98,11 +100,13 @@ namespace HTTP
 				UnityEngine.Debug.Log("HTTP answer: " + InfoString(VerboseLogging));
 		}
 
+		/// The host runs frames faster than real time, so the answer is awaited within the frame: a
+		/// request takes no game time, and a timeout in game time does not race the network.
 		public IEnumerator WaitForResponse()
 		{
 			Send();
-			while (!isDone)
-				yield return null;
+			task.Wait();
+			yield break;
 		}
 
 		public string ResponseText()

@@ -39,15 +39,15 @@ public static class GameRun
 		return Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N") + ".json");
 	}
 
-	/// A server stand-in of its own on a free port; returns its base address.
-	public static string StartServer(out GameServer server)
+	/// A server stand-in of its own on a free port (keeping the given state); returns its base address.
+	public static string StartServer(out GameServer server, ServerState state = null)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
 		server = new GameServer(port);
-		Routes.AddAll(server, new ServerState());
+		Routes.AddAll(server, state ?? new ServerState());
 		server.Start();
 		return "http://127.0.0.1:" + port;
 	}

@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using Boomlagoon.JSON;
+using UnityEngine;
+using Xunit;
+
+/// Sign-in and the server link: device login, the decoder, the sign-in errors and the ping loop.
+public class SignInTests
+{
+	/// The game booted offline, then pointed at the given server.
+	static void Boot(string url)
+	{
+		GameRun.Start("Nopay");
+		ServerSetup.LobbyServerAddress = url + "/adlobby1/rest/";
+		StatisticsSetup.PhpUrl = ServerSetup.LobbyServerAddress + "statistics";
+		Auth.currentAuth = null;
+		Auth.isReady = false;
+	}
+
+	[Fact]
+	public void CheatsPartnerSignsInWithItsDevice()
+	{
+		GameServer server;
+		ServerState state = new ServerState();
+		string url = GameRun.StartServer(out server, state);
+		string output = GameRun.RunHost("wait 3\nquit\n", "--partner", "Cheats", "--server", url, "--prefs", GameRun.TempFile("prefs"), "--device", "dev-1");
+		server.Stop();
+		Assert.Single(state.accounts);
+		Assert.Equal("dev-1", state.accounts[0].uid);
+		Assert.Contains("loginToken: LoginToken: " + state.accounts[0].token, output);
+		Assert.Contains("Wealth: authorized True", output);
+	}
+
+	[Fact]
+	public void ErrorAnswersAndNoAnswerBecomeErrorException()
+	{
+		GameServer server;
+		Boot(GameRun.StartServer(out server));
+		WWWRequest www = PingRequest.GetPingRequest().EncodeRequestWWWPost();
+		www.www.WaitForResponse().MoveNext();
+		server.Stop();
+		Assert.Equal("AuthenticationException", Assert.Throws<ErrorException>(delegate { www.DecodeResponse(PingResponse.Deserialize); }).error);
+		www = PingRequest.GetPingRequest().EncodeRequestWWWPost();
+		www.www.WaitForResponse().MoveNext();
+		Assert.Equal("ConnectionFailed", Assert.Throws<ErrorException>(delegate { www.DecodeResponse(PingResponse.Deserialize); }).error);
+	}
+
+	/// The first sign-in is answered with the error, any later one with a token.
+	[Theory]
+	[InlineData("TooManyDevices", "connection", true, false, false)]
+	[InlineData("InvalidArguments", "login", false, false, true)]
+	[InlineData("LoginCredentialsWrong", "login", false, true, true)]
+	[InlineData("Signature is wrong", "connection", true, true, false)]
+	[InlineData("Boom", "connection", true, false, false)]
+	public void SignInErrorsTakeTheirBranch(string error, string failure, bool ready, bool signedIn, bool credentialsCleared)
+	{
+		GameServer server = null;
+		int calls = 0;
+		List<string> failures = new List<string>();
+		Boot(GameRun.StartServer(out server));
+		server.Add("account/deviceAuth", delegate(GameServer.Call call)
+		{
+			if (calls++ == 0) throw new GameServer.ServerError(error);
+			return "{\"loginToken\":\"t-" + call.body.GetString("email") + "\"}";
+		});
+		IntegrationCallbacks.OnLoginFailed = delegate(string s) { failures.Add("login " + s); };
+		IntegrationCallbacks.OnConnectionFailed = delegate(string s) { failures.Add("connection " + s); };
+		PlayerPrefs.SetString("login", "ann");
+		PlayerPrefs.SetString("password", "pw");
+		CheatsPaymentService service = new GameObject("service").AddComponent<CheatsPaymentService>();
+		service.StartCoroutine(service.RequestAuthCoroutine(service.GetAuthRequest()));
+		GameRun.Frames(2f);
+		server.Stop();
+		Object.Destroy(service.gameObject);
+		Assert.Equal(failure + " " + error, failures[0]);
+		Assert.Equal(ready, Auth.isReady);
+		Assert.Equal(signedIn ? "t-" + (credentialsCleared ? "" : "ann") : null, Auth.currentAuth == null ? null : Auth.currentAuth.loginToken);
+		Assert.Equal(credentialsCleared, !PlayerPrefs.HasKey("password"));
+	}
+
+	[Fact]
+	public void PingHandsOverQueuedGiftsAndBonuses()
+	{
+		GameServer server;
+		ServerState state = new ServerState();
+		Boot(GameRun.StartServer(out server, state));
+		Account account = new Account();
+		account.uid = "p";
+		account.token = "tok";
+		state.accounts.Add(account);
+		account.bonuses.Add(JsonObject.Parse("{\"bonusType\":\"ONE_TIME\",\"rewardType\":\"LIFE\",\"amount\":1,\"name\":\"b1\"}"));
+		account.gifts.Add(JsonObject.Parse("{\"id\":\"g1\",\"uid\":\"friend\",\"type\":\"GIFT\"}"));
+		state.statisticsLevel = 7;
+		int level = StatisticsSetup.levelOfStatistic;
+		Auth.currentAuth = new AuthData("tok");
+		Auth.loginData = new LoginData(null);
+		Friends.currentGifts.Clear();
+		int shown = 0;
+		IntegrationCallbacks.ShowGiftsAndBonusesPopup = delegate { shown++; };
+		Integration.OnAuthorizationSuccessSaveReady();
+		GameRun.Frames(1.5f);
+		Integration.instance.StopCoroutine("PingCoroutine");
+		server.Stop();
+		Assert.Equal("b1", Auth.loginData.bonuses[0].name);
+		Assert.Equal("g1", Friends.currentGifts[0].id);
+		Assert.Equal(7, StatisticsSetup.levelOfStatistic);
+		Assert.Equal(2, shown);
+		StatisticsSetup.levelOfStatistic = level;
+		Assert.Empty(account.bonuses);
+		Assert.Empty(account.gifts);
+	}
+}
