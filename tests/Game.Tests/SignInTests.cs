@@ -7,13 +7,24 @@ using Xunit;
 public class SignInTests
 {
 	/// The game booted offline, then pointed at the given server.
-	static void Boot(string url)
+	internal static void Boot(string url)
 	{
 		GameRun.Start("Nopay");
 		ServerSetup.LobbyServerAddress = url + "/adlobby1/rest/";
 		StatisticsSetup.PhpUrl = ServerSetup.LobbyServerAddress + "statistics";
 		Auth.currentAuth = null;
 		Auth.isReady = false;
+	}
+
+	/// The player "p", signed in on the server.
+	internal static Account SignedIn(ServerState state)
+	{
+		Account account = new Account();
+		account.uid = "p";
+		account.token = "tok";
+		state.accounts.Add(account);
+		Auth.currentAuth = new AuthData("tok");
+		return account;
 	}
 
 	[Fact]
@@ -83,15 +94,11 @@ public class SignInTests
 		GameServer server;
 		ServerState state = new ServerState();
 		Boot(GameRun.StartServer(out server, state));
-		Account account = new Account();
-		account.uid = "p";
-		account.token = "tok";
-		state.accounts.Add(account);
+		Account account = SignedIn(state);
 		account.bonuses.Add(JsonObject.Parse("{\"bonusType\":\"ONE_TIME\",\"rewardType\":\"LIFE\",\"amount\":1,\"name\":\"b1\"}"));
 		account.gifts.Add(JsonObject.Parse("{\"id\":\"g1\",\"uid\":\"friend\",\"type\":\"GIFT\"}"));
 		state.statisticsLevel = 7;
 		int level = StatisticsSetup.levelOfStatistic;
-		Auth.currentAuth = new AuthData("tok");
 		Auth.loginData = new LoginData(null);
 		Friends.currentGifts.Clear();
 		int shown = 0;
