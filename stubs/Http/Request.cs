@@ -1,4 +1,5 @@
-// Stand-in for UniWeb's HTTP.Request: sends a real HTTP request with a shared HttpClient on a background task.
+// Stand-in for UniWeb's HTTP.Request: sends a real HTTP request with a shared HttpClient on a background task;
+// WaitForResponse waits for its answer.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,6 +34,7 @@ namespace HTTP
 		private readonly byte[] bytes;
 		private readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
 		private bool sent;
+		private Task task;
 
 		public volatile bool isDone;
 		// Requests sent and not yet answered; a host paces its frames to real time meanwhile.
@@ -60,7 +62,7 @@ namespace HTTP
 			System.Threading.Interlocked.Increment(ref inFlight);
 			if (LogAllRequests)
 				UnityEngine.Debug.Log("HTTP request: " + InfoString(VerboseLogging));
-			Task.Run(new Action(Run));
+			task = Task.Run(new Action(Run));
 		}
 
 		private void Run()
@@ -102,11 +104,13 @@ namespace HTTP
 				UnityEngine.Debug.Log("HTTP answer: " + InfoString(VerboseLogging));
 		}
 
+		/// The host runs frames faster than real time, so the answer is awaited within the frame: a
+		/// request takes no game time, and a timeout in game time does not race the network.
 		public IEnumerator WaitForResponse()
 		{
 			Send();
-			while (!isDone)
-				yield return null;
+			task.Wait();
+			yield break;
 		}
 
 		public string ResponseText()
