@@ -6,8 +6,6 @@ using UnityEngine;
 /// <summary>
 /// The player's wallet: rubies, lives and enchants kept in a ServerSynchronizedWealth and saved in
 /// PlayerPrefs, the income timers (the next life), and the changes not yet reported to the server.
-/// Every change goes to the payment service's OnWealthChanged; a change of rubies also calls
-/// IntegrationCallbacks.OnRubiesChanged.
 /// </summary>
 public static class Wealth
 {
@@ -22,18 +20,19 @@ public static class Wealth
     public static ServerSynchronizedWealth playerWealth;
 
     /// <summary>
-    /// When the next income of each resource comes, in UTC; only running timers are here.
+    /// When the next income of each resource comes, in Time.realtimeSinceStartup; only running
+    /// timers are here.
     /// </summary>
-    static DictionaryFixed<WealthType, DateTime> nextIncome = new DictionaryFixed<WealthType, DateTime>();
+    static DictionaryFixed<WealthType, float> nextIncome = new DictionaryFixed<WealthType, float>();
 
     /// <summary>
-    /// Changes made here and not yet accepted by the server, oldest first; sent one at a time.
-    /// Partners that keep wealth locally report nothing.
+    /// Changes not yet accepted by the server, oldest first, sent one at a time. Partners that keep
+    /// wealth locally report nothing.
     /// </summary>
     static List<WealthTransactionRequest> unreportedTransactions = new List<WealthTransactionRequest>();
 
     static bool reporting;
-    static DateTime nextReportTime = DateTime.MinValue;
+    static float nextReportTime;
 
     /// <summary>
     /// Set by every change; the next CheckCurrentIncome saves the wallet.
@@ -41,24 +40,25 @@ public static class Wealth
     static bool changed;
 
     /// <summary>
-    /// Loads the wallet from PlayerPrefs. With none saved this is the first run: a new wallet is
-    /// made and the payment service's OnFirstRun sets its starting amounts.
+    /// Loads the wallet and the unreported transactions from PlayerPrefs; with none saved a new
+    /// wallet is made (the payment service's OnFirstRun then sets the starting amounts).
     /// </summary>
     public static void Init()
     {
         nextIncome.Clear();
-        reporting = false;
-        nextReportTime = DateTime.MinValue;
-        unreportedTransactions = ReadTransactions();
+        unreportedTransactions = new List<WealthTransactionRequest>();
+        JSONArray saved = JSONArray.Parse(PlayerPrefs.GetString(TransactionsPrefsKey, "[]"));
+        if (saved != null)
+        {
+            foreach (JSONValue item in saved)
+            {
+                unreportedTransactions.Add(WealthTransactionRequest.DeserializeJson(item.Obj));
+            }
+        }
         playerWealth = IntegrationUtils.ReadPrefs(PrefsKey, ServerSynchronizedWealth.Deserialize, null, true);
         if (playerWealth == null)
         {
-            Debug.Log("Wealth: first run, new wallet");
             playerWealth = new ServerSynchronizedWealth();
-            if (The.paymentService != null)
-            {
-                The.paymentService.OnFirstRun();
-            }
             SaveCurrentState();
         }
         Debug.Log("Wealth: rubies " + Get(WealthType.RUBIES) + ", lives " + Get(WealthType.LIVES) + ", unreported transactions " + unreportedTransactions.Count);
@@ -74,23 +74,17 @@ public static class Wealth
     }
 
     /// <summary>
-    /// Sets the amount as it is (lives capped at RubySetup.MaxLives) without reporting it: used for
-    /// the server's balances and the starting amounts.
+    /// Sets the amount (lives capped at RubySetup.MaxLives) without reporting it: the server's
+    /// balances and the starting amounts.
     /// </summary>
     public static void Set(WealthType type, int amount)
     {
-        if (playerWealth == null)
-        {
-            Debug.LogError("Wealth.Set before Wealth.Init: " + type);
-            return;
-        }
         int oldValue = Get(type);
         playerWealth.Set(type, amount);
         changed = true;
-        int newValue = Get(type);
-        if (newValue != oldValue)
+        if (type == WealthType.RUBIES && Get(type) != oldValue)
         {
-            CallChangeCallbacks(type, oldValue, newValue);
+            IntegrationCallbacks.OnRubiesChanged();
         }
     }
 
@@ -99,81 +93,43 @@ public static class Wealth
     /// </summary>
     public static void Add(WealthType type, int amount, TransactionType txType)
     {
-        if (playerWealth == null)
-        {
-            Debug.LogError("Wealth.Add before Wealth.Init: " + type);
-            return;
-        }
-        DateTime now = DateTime.UtcNow;
         int oldValue = Get(type);
-        AddLocally(type, amount, txType, now);
-        int delta = Get(type) - oldValue;
-        if (delta != 0)
-        {
-            QueueTransaction(type, delta, txType, now);
-        }
+        AddLocally(type, amount, txType, DateTime.UtcNow);
+        QueueTransaction(type, Get(type) - oldValue, txType);
     }
 
     /// <summary>
-    /// Adds without reporting, for changes the server already knows of or makes itself (gifts,
-    /// lives by timer). when is the moment of the change.
+    /// Adds without reporting: changes the server makes itself (gifts, lives by timer).
     /// </summary>
     public static void AddLocally(WealthType type, int amount, TransactionType txType, DateTime when)
     {
-        if (playerWealth == null)
-        {
-            Debug.LogError("Wealth.AddLocally before Wealth.Init: " + type);
-            return;
-        }
         int oldValue = Get(type);
         playerWealth.AddLocally(type, amount, txType, when);
         OnChanged(type, oldValue, txType, when);
     }
 
     /// <summary>
-    /// Takes value of the resource and reports it. Returns false and changes nothing when there is
-    /// not that much, or when value is negative.
+    /// Takes value of the resource and reports it; false, with nothing changed, when there is not
+    /// that much.
     /// </summary>
     public static bool Consume(WealthType type, int value, TransactionType txType)
     {
-        if (playerWealth == null)
-        {
-            Debug.LogError("Wealth.Consume before Wealth.Init: " + type);
-            return false;
-        }
-        if (value < 0)
-        {
-            Debug.LogError("Wealth.Consume of a negative amount: " + value + " " + type);
-            return false;
-        }
         int oldValue = Get(type);
         if (!playerWealth.Consume(type, value, txType))
         {
             Debug.Log("Wealth: not enough " + type + " for " + txType + ": " + oldValue + " < " + value);
             return false;
         }
-        DateTime now = DateTime.UtcNow;
-        OnChanged(type, oldValue, txType, now);
-        if (value != 0)
-        {
-            QueueTransaction(type, -value, txType, now);
-        }
+        OnChanged(type, oldValue, txType, DateTime.UtcNow);
+        QueueTransaction(type, -value, txType);
         return true;
     }
 
     public static void GiveEnchant(WealthType type)
     {
-        if (playerWealth == null)
-        {
-            Debug.LogError("Wealth.GiveEnchant before Wealth.Init: " + type);
-            return;
-        }
-        if (!playerWealth.HasEnchant(type))
-        {
-            Debug.Log("Wealth: enchant " + type + " given");
-            changed = true;
-        }
+        Debug.Log("Wealth: enchant " + type);
         playerWealth.GiveEnchant(type);
+        changed = true;
     }
 
     /// <summary>
@@ -186,21 +142,11 @@ public static class Wealth
 
     public static DateTime LastHeartIncrease
     {
-        get
-        {
-            if (playerWealth == null)
-            {
-                return DateTime.UtcNow;
-            }
-            return playerWealth.LastHeartIncrease;
-        }
+        get { return playerWealth.LastHeartIncrease; }
         set
         {
-            if (playerWealth != null)
-            {
-                playerWealth.LastHeartIncrease = value;
-                changed = true;
-            }
+            playerWealth.LastHeartIncrease = value;
+            changed = true;
         }
     }
 
@@ -211,47 +157,30 @@ public static class Wealth
     /// </summary>
     public static void CheckAndGiveLives()
     {
-        if (playerWealth == null)
-        {
-            return;
-        }
-        int lives = Get(WealthType.LIVES);
-        if (lives >= RubySetup.MaxLives)
+        int missing = RubySetup.MaxLives - Get(WealthType.LIVES);
+        if (missing <= 0)
         {
             RemoveNextIncome(WealthType.LIVES);
             return;
         }
-        DateTime now = DateTime.UtcNow;
         DateTime last = LastHeartIncrease;
-        // A clock set back would otherwise hold the lives for as long.
-        if (last > now)
-        {
-            last = now;
-            LastHeartIncrease = now;
-        }
-        int earned = (int)((now - last).TotalSeconds / RubySetup.LifeIncomeDelay);
+        int earned = Mathf.Min(missing, (int)((DateTime.UtcNow - last).TotalSeconds / RubySetup.LifeIncomeDelay));
         if (earned > 0)
         {
-            earned = Mathf.Min(earned, RubySetup.MaxLives - lives);
-            DateTime when = last.AddSeconds((double)earned * RubySetup.LifeIncomeDelay);
+            last = last.AddSeconds((double)earned * RubySetup.LifeIncomeDelay);
             Debug.Log("Wealth: " + earned + " lives refilled while away");
-            AddLocally(WealthType.LIVES, earned, TransactionType.LifeIncomeByTimer, when);
-            LastHeartIncrease = when;
+            AddLocally(WealthType.LIVES, earned, TransactionType.LifeIncomeByTimer, last);
+            LastHeartIncrease = last;
         }
-        if (Get(WealthType.LIVES) < RubySetup.MaxLives)
+        if (earned < missing)
         {
-            nextIncome[WealthType.LIVES] = LastHeartIncrease.AddSeconds(RubySetup.LifeIncomeDelay);
+            SetSecondsTilNextIncome(WealthType.LIVES, (float)(last.AddSeconds(RubySetup.LifeIncomeDelay) - DateTime.UtcNow).TotalSeconds);
         }
-        else
-        {
-            RemoveNextIncome(WealthType.LIVES);
-        }
-        SaveCurrentState();
     }
 
     /// <summary>
-    /// Every frame: ends the income timers that are due (a life by timer is given here, and the
-    /// next one started while lives are not full) and tells the payment service; then retries the
+    /// Every frame: ends the income timers that are due (a life by timer is given, and the next
+    /// timer started while lives are not full) and tells the payment service; then sends the
     /// unreported transactions and saves the wallet if it changed.
     /// </summary>
     public static void CheckCurrentIncome()
@@ -260,37 +189,23 @@ public static class Wealth
         {
             return;
         }
-        if (nextIncome.Count > 0)
+        foreach (WealthType type in new List<WealthType>(nextIncome.Keys))
         {
-            DateTime now = DateTime.UtcNow;
-            List<WealthType> ended = null;
-            foreach (KeyValuePair<WealthType, DateTime> pair in nextIncome)
+            if (nextIncome[type] > Time.realtimeSinceStartup)
             {
-                if (pair.Value <= now)
+                continue;
+            }
+            nextIncome.Remove(type);
+            if (type == WealthType.LIVES && Get(type) < RubySetup.MaxLives)
+            {
+                Debug.Log("Wealth: a life by timer");
+                AddLocally(type, 1, TransactionType.LifeIncomeByTimer, DateTime.UtcNow);
+                if (Get(type) < RubySetup.MaxLives)
                 {
-                    if (ended == null)
-                    {
-                        ended = new List<WealthType>();
-                    }
-                    ended.Add(pair.Key);
+                    SetSecondsTilNextIncome(type, RubySetup.LifeIncomeDelay);
                 }
             }
-            if (ended != null)
-            {
-                foreach (WealthType type in ended)
-                {
-                    DateTime incomeTime = nextIncome[type];
-                    nextIncome.Remove(type);
-                    if (type == WealthType.LIVES)
-                    {
-                        GiveLifeByTimer(incomeTime);
-                    }
-                    if (The.paymentService != null)
-                    {
-                        The.paymentService.IncomeTimerEnded(type);
-                    }
-                }
-            }
+            The.paymentService.IncomeTimerEnded(type);
         }
         ReportTransactions();
         if (changed)
@@ -299,37 +214,22 @@ public static class Wealth
         }
     }
 
-    static void GiveLifeByTimer(DateTime incomeTime)
-    {
-        if (Get(WealthType.LIVES) >= RubySetup.MaxLives)
-        {
-            return;
-        }
-        Debug.Log("Wealth: a life by timer");
-        AddLocally(WealthType.LIVES, 1, TransactionType.LifeIncomeByTimer, incomeTime);
-        LastHeartIncrease = incomeTime;
-        if (Get(WealthType.LIVES) < RubySetup.MaxLives)
-        {
-            nextIncome[WealthType.LIVES] = incomeTime.AddSeconds(RubySetup.LifeIncomeDelay);
-        }
-    }
-
     /// <summary>
     /// Seconds until the next income of the resource; 0 when no timer runs.
     /// </summary>
     public static float GetNextWealthUpdateDelay(WealthType type)
     {
-        DateTime next;
+        float next;
         if (!nextIncome.TryGetValue(type, out next))
         {
             return 0f;
         }
-        return Mathf.Max(0f, (float)(next - DateTime.UtcNow).TotalSeconds);
+        return Mathf.Max(0f, next - Time.realtimeSinceStartup);
     }
 
     public static void SetSecondsTilNextIncome(WealthType type, float seconds)
     {
-        nextIncome[type] = DateTime.UtcNow.AddSeconds(seconds);
+        nextIncome[type] = Time.realtimeSinceStartup + seconds;
     }
 
     public static void RemoveNextIncome(WealthType type)
@@ -343,35 +243,21 @@ public static class Wealth
     }
 
     /// <summary>
-    /// Reports a change made on the server only (the local wallet is not touched): amount is the
-    /// signed change, balance the amount expected after it. onReported is called once the server
-    /// has accepted it, never when it is refused. With reportNow it is sent at once, apart from
-    /// the queue (and dropped when the player is not signed in); otherwise it waits its turn in
-    /// the queue of unreported transactions.
+    /// Reports a change made on the server only (the wallet is not touched): amount is the signed
+    /// change, balance the amount expected after it; onReported is called once the server accepts
+    /// it. With reportNow it is sent at once, apart from the queue; otherwise it waits its turn.
     /// </summary>
     public static void ReportConsume(WealthType type, int amount, int balance, TransactionType txType, Action onReported, bool reportNow)
     {
         WealthTransactionRequest transaction = new WealthTransactionRequest(type, amount, balance, txType, DateTime.UtcNow);
         transaction.onReported = onReported;
-        if (!reportNow)
+        if (reportNow)
         {
-            unreportedTransactions.Add(transaction);
-            changed = true;
-            ReportTransactions();
+            SendTransaction(transaction, null);
             return;
         }
-        if (Auth.currentAuth == null || Server.instance == null)
-        {
-            Debug.LogWarning("Wealth: not signed in, transaction not reported: " + transaction);
-            return;
-        }
-        SendTransaction(transaction, delegate(bool reported, bool retry)
-        {
-            if (reported && onReported != null)
-            {
-                onReported();
-            }
-        });
+        unreportedTransactions.Add(transaction);
+        changed = true;
     }
 
     /// <summary>
@@ -379,21 +265,13 @@ public static class Wealth
     /// </summary>
     public static void OnAuthorized()
     {
-        Debug.Log("Wealth: authorized " + (Auth.currentAuth != null) + ", unreported transactions " + unreportedTransactions.Count);
-        nextReportTime = DateTime.MinValue;
+        Debug.Log("Wealth: unreported transactions " + unreportedTransactions.Count);
+        nextReportTime = 0f;
         ReportTransactions();
     }
 
-    /// <summary>
-    /// Writes the wallet (see ServerSynchronizedWealth.Serialize) and the unreported transactions
-    /// to PlayerPrefs.
-    /// </summary>
     public static void SaveCurrentState()
     {
-        if (playerWealth == null)
-        {
-            return;
-        }
         JSONArray transactions = new JSONArray();
         foreach (WealthTransactionRequest transaction in unreportedTransactions)
         {
@@ -404,31 +282,6 @@ public static class Wealth
         changed = false;
     }
 
-    static List<WealthTransactionRequest> ReadTransactions()
-    {
-        List<WealthTransactionRequest> result = new List<WealthTransactionRequest>();
-        string text = PlayerPrefs.GetString(TransactionsPrefsKey, string.Empty);
-        if (string.IsNullOrEmpty(text))
-        {
-            return result;
-        }
-        JSONArray array = JSONArray.Parse(text);
-        if (array == null)
-        {
-            Debug.LogError("Wrong Prefs format of " + TransactionsPrefsKey + ": " + text);
-            return result;
-        }
-        foreach (JSONValue item in array)
-        {
-            WealthTransactionRequest transaction = WealthTransactionRequest.DeserializeJson(item.Obj);
-            if (transaction != null)
-            {
-                result.Add(transaction);
-            }
-        }
-        return result;
-    }
-
     static void OnChanged(WealthType type, int oldValue, TransactionType txType, DateTime when)
     {
         int newValue = Get(type);
@@ -437,107 +290,79 @@ public static class Wealth
             return;
         }
         changed = true;
-        if (The.paymentService != null)
-        {
-            The.paymentService.OnWealthChanged(type, newValue, newValue - oldValue, txType, when);
-        }
-        CallChangeCallbacks(type, oldValue, newValue);
-    }
-
-    static void CallChangeCallbacks(WealthType type, int oldValue, int newValue)
-    {
-        if (type == WealthType.RUBIES && IntegrationCallbacks.OnRubiesChanged != null)
+        The.paymentService.OnWealthChanged(type, newValue, newValue - oldValue, txType, when);
+        if (type == WealthType.RUBIES)
         {
             IntegrationCallbacks.OnRubiesChanged();
         }
-        else if (type == WealthType.LIVES && newValue > oldValue && IntegrationCallbacks.OnLiveGained != null)
-        {
-            IntegrationCallbacks.OnLiveGained();
-        }
     }
 
-    static void QueueTransaction(WealthType type, int amount, TransactionType txType, DateTime when)
+    static void QueueTransaction(WealthType type, int amount, TransactionType txType)
     {
-        if (PartnerSetup.currentPartnerConfig != null && PartnerSetup.currentPartnerConfig.localWealth)
+        if (amount == 0 || PartnerSetup.currentPartnerConfig.localWealth)
         {
             return;
         }
-        unreportedTransactions.Add(new WealthTransactionRequest(type, amount, Get(type), txType, when));
+        unreportedTransactions.Add(new WealthTransactionRequest(type, amount, Get(type), txType, DateTime.UtcNow));
         changed = true;
         ReportTransactions();
     }
 
     /// <summary>
-    /// Sends the oldest unreported transaction once the player is signed in, then the next when it
-    /// is accepted. One the server refuses is dropped; one that did not reach it is sent again
+    /// Sends the oldest unreported transaction once the player is signed in, and the next when it
+    /// is answered. One the server refuses is dropped; one that did not reach it is sent again
     /// after ReportRetryDelay seconds.
     /// </summary>
     static void ReportTransactions()
     {
-        if (reporting || unreportedTransactions.Count == 0)
-        {
-            return;
-        }
-        if (Auth.currentAuth == null || Server.instance == null || DateTime.UtcNow < nextReportTime)
+        if (reporting || unreportedTransactions.Count == 0 || Auth.currentAuth == null || Time.realtimeSinceStartup < nextReportTime)
         {
             return;
         }
         reporting = true;
         WealthTransactionRequest transaction = unreportedTransactions[0];
-        SendTransaction(transaction, delegate(bool reported, bool retry)
+        SendTransaction(transaction, delegate(bool retry)
         {
             reporting = false;
-            if (reported || !retry)
+            if (retry)
             {
-                unreportedTransactions.Remove(transaction);
-                changed = true;
-                if (reported && transaction.onReported != null)
-                {
-                    transaction.onReported();
-                }
-                ReportTransactions();
+                nextReportTime = Time.realtimeSinceStartup + ReportRetryDelay;
+                return;
             }
-            else
-            {
-                nextReportTime = DateTime.UtcNow.AddSeconds(ReportRetryDelay);
-            }
+            unreportedTransactions.Remove(transaction);
+            changed = true;
+            ReportTransactions();
         });
     }
 
     /// <summary>
-    /// onDone gets (reported, retry): retry is true when the server was not reached or failed
-    /// (no answer, HTTP 5xx); any other error is the server refusing the change.
+    /// onDone gets retry: true when the server was not reached or failed (HTTP 5xx).
     /// </summary>
-    static void SendTransaction(WealthTransactionRequest transaction, Action<bool, bool> onDone)
+    static void SendTransaction(WealthTransactionRequest transaction, Action<bool> onDone)
     {
         Debug.Log("Wealth: reporting " + transaction);
-        // A copy per sending, so the sign-in header is added once to each request.
-        AbstractRequest request = Server.WrapRequest(WealthTransactionRequest.Deserialize(transaction.Serialize()));
-        Server.SendPostRequest(request, delegate(WWWRequest www)
+        // A request sent again gets its sign-in header anew.
+        transaction.additionalHeaders = null;
+        Server.SendPostRequest(Server.WrapRequest(transaction), delegate(WWWRequest www)
         {
-            bool reported = false;
             bool retry = false;
             try
             {
-                W answer = WWWRequestEncoder.DecodeResponse(www, W.Deserialize);
-                reported = true;
-                if (answer != null)
+                Debug.Log("Wealth: reported " + transaction + ", server " + WWWRequestEncoder.DecodeResponse(www, W.Deserialize));
+                if (transaction.onReported != null)
                 {
-                    Debug.Log("Wealth: reported " + transaction + ", server " + answer);
+                    transaction.onReported();
                 }
             }
             catch (ErrorException e)
             {
                 retry = e.error == "ConnectionFailed" || e.error.StartsWith("HttpError5");
-                Debug.LogWarning("Wealth: transaction " + transaction + " not reported: " + e.error);
+                Debug.LogWarning("Wealth: " + transaction + " not reported: " + e.error);
             }
-            catch (Exception e)
+            if (onDone != null)
             {
-                // Answered without an error, so the server took it; only the answer is unreadable.
-                reported = true;
-                Debug.LogWarning("Wealth: unreadable answer to " + transaction + ": " + e);
+                onDone(retry);
             }
-            onDone(reported, retry);
         });
     }
 }
