@@ -23,6 +23,9 @@ public class PaymentSystemFactory
             case PartnerKind.DalderioStandalone:
                 abstractPaymentService = gameObject.AddComponent<DalderioStandalonePaymentService>();
                 break;
+            case PartnerKind.Xiaomi:
+                abstractPaymentService = gameObject.AddComponent<XiaomiPaymentService>();
+                break;
             default:
                 Debug.LogError("Cannot use " + PartnerSetup.partner + " in unknown target");
                 break;
