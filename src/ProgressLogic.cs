@@ -169,13 +169,16 @@ public static class ProgressLogic
 		return true;
 	}
 
+	/// <summary>
+	/// Gold and stars bought with rubies are counted in PlayerPrefs ("gold", "boughtStars").
+	/// </summary>
 	public static void AddGold(int gold)
 	{
-		throw new System.NotImplementedException("Wealth and purchases: rubies, lives and their timer, premium, the ruby shop and each partner's purchase");
+		PlayerPrefs.SetInt("gold", PlayerPrefs.GetInt("gold", 0) + gold);
 	}
 
 	public static void AssignBoughtStars(int stars)
 	{
-		throw new System.NotImplementedException("Wealth and purchases: rubies, lives and their timer, premium, the ruby shop and each partner's purchase");
+		PlayerPrefs.SetInt("boughtStars", PlayerPrefs.GetInt("boughtStars", 0) + stars);
 	}
 }
