@@ -38,7 +38,7 @@ public class SignInTests
 		Assert.Single(state.accounts);
 		Assert.Equal("dev-1", state.accounts[0].uid);
 		Assert.Contains("loginToken: LoginToken: " + state.accounts[0].token, output);
-		Assert.Contains("Wealth: authorized True", output);
+		Assert.Contains("logged in True", output);
 	}
 
 	[Fact]
