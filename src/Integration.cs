@@ -161,6 +161,10 @@ class Integration : MonoBehaviour
 
         // This runs whether authorisation succeeded or failed.
         Wealth.OnAuthorized();
+        if (Auth.IsAuthorized() && Friends.IsFriendsSupported())
+        {
+            Friends.StartFriendsRequest();
+        }
 
         if (The.gameKind == GameKind.Campaign)
         {

@@ -1,9 +1,9 @@
 using Boomlagoon.JSON;
 
 /// <summary>
-/// Replaces the player's friends on the server with the partner's list; the friends go as the
-/// items of Server.SendPostRequestArray and the answer is a GetFriendsResponse. partner names the
-/// network the friends' uids belong to.
+/// Makes the partner's friends who play the game the player's friends on the server; the friends go
+/// as the items of Server.SendPostRequestArray and the answer is a GetFriendsResponse. partner names
+/// the network the friends' uids belong to.
 /// </summary>
 public class SyncFriendsRequest : AbstractRequest
 {

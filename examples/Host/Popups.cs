@@ -10,6 +10,8 @@ public static partial class SceneBuilder
 		List<PrefabConfig> list = new List<PrefabConfig>();
 		list.Add(PopupPrefab("InviteFriendsSimplePopup", "Text", "InviteButton", "CloseButton"));
 		list.Add(PopupPrefab("LoginPopup", "Text", "FacebookLoginButton", "GoogleLoginButton", "OkLoginButton", "CloseButton"));
+		list.Add(PopupPrefab("SendMassGiftPopup", "Text", "SendButton", "CloseButton"));
+		list.Add(PopupPrefab("GiftResponsePopup", "Text", "AcceptButton", "RejectButton", "CloseButton"));
 		return list;
 	}
 
