@@ -167,7 +167,7 @@ public static class BonusSetup
                     if (timeInDaysNow - timeInDaysUsed == 1)
                     {
                         bonusHistory.lastUsed = DateTime.UtcNow;
-                        if (bonusHistory.chainedUse == ((ChainedBonus)bonus).days)
+                        if (bonusHistory.chainedUse >= ((ChainedBonus)bonus).days)
                         {
                             bonusHistory.chainedUse = 1;
                         }
@@ -252,6 +252,6 @@ public static class BonusSetup
     {
         // Reloaded from prefs on each call. Callers pass one holder through a whole operation so
         // that writes made along the way are kept.
-        return BonusHistoryHolder.Deserialize(PlayerPrefs.GetString("bonusHistory"));
+        return BonusHistoryHolder.Deserialize(PlayerPrefs.GetString("bonusHistory", "{}"));
     }
 }

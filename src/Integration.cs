@@ -166,6 +166,11 @@ class Integration : MonoBehaviour
         {
             OnlineSaves.Init();
         }
+        if (Auth.loginData != null)
+        {
+            BonusSetup.GrantRegistrationBonusIfAvailable();
+            BonusSetup.GrantChainedBonusIfAvailable();
+        }
     }
 
     /// <summary>
