@@ -2,21 +2,22 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A life bonus: shows the reward. GlobalLogic leaves such a bonus queued (its
-/// OnCollectBonusResponse never removes it), so closing the popup takes the bonus off the queue
-/// before the close callback checks the queue again. Prefab "BonusPopupLife": UILabel "Text",
-/// buttons "OkButton" and optionally "CloseButton".
+/// A life bonus: shows the reward, and closing the popup collects the lives. GlobalLogic leaves
+/// such a bonus queued (its OnCollectBonusResponse never removes it), so it is taken off the queue
+/// here as the popup opens, or a recheck while it is open would show it again. Prefab
+/// "BonusPopupLife": UILabel "Text", buttons "OkButton" and optionally "CloseButton".
 /// </summary>
 public class BonusPopupLife : IngamePopup
 {
 	public static void ShowPopup(BonusResponse bonus, Action onClose)
 	{
+		if (Auth.loginData != null)
+		{
+			Auth.loginData.bonuses.Remove(bonus);
+		}
 		BonusPopupLife popup = Show<BonusPopupLife>(delegate
 		{
-			if (Auth.loginData != null)
-			{
-				Auth.loginData.bonuses.Remove(bonus);
-			}
+			Wealth.Add(WealthType.LIVES, bonus.amount, TransactionType.BonusIncome);
 			if (onClose != null)
 			{
 				onClose();

@@ -2,9 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The chained daily bonus: its day and its reward. Prefab "DailyBonusPopup": UILabels "Title",
-/// "Day" and "Text", buttons "CollectButton" and optionally "CloseButton". Either button closes it
-/// and runs onCollect, which applies the bonus.
+/// The chained daily bonus: its day (bonus.day counts from 0) and its reward. Prefab
+/// "DailyBonusPopup": UILabels "Title", "Day" and "Text", buttons "CollectButton" and optionally
+/// "CloseButton". Either button closes it and runs onCollect, which applies the bonus.
 /// </summary>
 public class DailyBonusPopup : IngamePopup
 {
@@ -16,7 +16,7 @@ public class DailyBonusPopup : IngamePopup
 			return;
 		}
 		SetLabel(popup.transform, "Title", Localization.Get("DailyBonusTitle"));
-		SetLabel(popup.transform, "Day", string.Format(Localization.Get("DailyBonusDay"), bonus.day));
+		SetLabel(popup.transform, "Day", string.Format(Localization.Get("DailyBonusDay"), bonus.day + 1));
 		SetLabel(popup.transform, "Text", string.Format(Localization.Get("Reward" + bonus.rewardType), bonus.amount));
 		SetClick(popup.transform, "CollectButton", popup.Close);
 	}

@@ -120,8 +120,8 @@ public static class GlobalLogic
 		{
 		case RewardType.RUBIES:
 			BonusPopupRuby.ShowPopup(bonusResponse, recheckGiftsAndBonuses);
-			// Ruby bonuses are removed without being applied here; the ruby popup is left to
-			// handle the reward.
+			// Ruby bonuses are removed without being applied here: their Process or the server
+			// has paid them.
 			Auth.loginData.bonuses.Remove(bonusResponse);
 			break;
 		case RewardType.STARS:
