@@ -170,6 +170,11 @@ class Integration : MonoBehaviour
         {
             OnlineSaves.Init();
         }
+        if (Auth.loginData != null)
+        {
+            BonusSetup.GrantRegistrationBonusIfAvailable();
+            BonusSetup.GrantChainedBonusIfAvailable();
+        }
     }
 
     /// <summary>
