@@ -23,6 +23,10 @@ public class PaymentSystemFactory
             case PartnerKind.DalderioStandalone:
                 abstractPaymentService = gameObject.AddComponent<DalderioStandalonePaymentService>();
                 break;
+            case PartnerKind.Facebook:
+                abstractPaymentService = gameObject.AddComponent<FacebookPlugin>();
+                ((FacebookPlugin)abstractPaymentService).SetPaymentService(gameObject.AddComponent<NopayPaymentService>());
+                break;
             case PartnerKind.Xiaomi:
                 abstractPaymentService = gameObject.AddComponent<XiaomiPaymentService>();
                 break;

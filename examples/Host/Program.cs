@@ -50,6 +50,14 @@ public class HostProgram
 		ServerSetup.LobbyServerAddress = (settings.TryGetValue("server", out value) ? value : "http://127.0.0.1:8123") + "/adlobby" + ServerSetup.LobbyVersion + "/rest/";
 		StatisticsSetup.PhpUrl = ServerSetup.LobbyServerAddress + "statistics";
 		PartnerSetup.SetPartner(settings.TryGetValue("partner", out value) ? (PartnerKind)Enum.Parse(typeof(PartnerKind), value) : PartnerKind.Nopay);
+		// The Facebook user: --fb-user ID, --fb-name NAME, --fb-locale LOC, --fb-friends id:name,id:name
+		if (settings.TryGetValue("fb-user", out value)) FB.testUserId = value;
+		if (settings.TryGetValue("fb-name", out value)) FB.testUserName = value;
+		if (settings.TryGetValue("fb-locale", out value)) FB.testLocale = value;
+		if (settings.TryGetValue("fb-friends", out value))
+		{
+			foreach (string friend in value.Split(',')) FB.testFriends.Add(new KeyValuePair<string, string>(friend.Split(':')[0], friend.Split(':')[1]));
+		}
 		Engine.sceneBuilder = SceneBuilder.Build;
 		SceneBuilder.RegisterPrefabs();
 	}
