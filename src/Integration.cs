@@ -46,6 +46,8 @@ class Integration : MonoBehaviour
             initialized = true;
             SetDeviceID();
             StatisticCollector.Init();
+            LeaderboardAchievementService.instance = new LeaderboardAchievementGameCenter();
+            LeaderboardAchievementService.Init(delegate { });
 
             var integrationGo = new GameObject("IntegrationService");
             // The host must survive scene loads; the coroutines and components attached to it
