@@ -136,9 +136,9 @@ class Integration : MonoBehaviour
             yield return null;
         }
 
-        // A partner login discards the first auth result and waits again with the timeout of the
-        // newly switched service.
-        if (Auth.HasLogedInWithPartner())
+        // A login with another partner discards the first auth result and waits again with the
+        // timeout of the newly switched service.
+        if (Auth.HasLogedInWithPartner() && Auth.GetAuthorizationInfo().GetPartnerKind() != PartnerSetup.partner)
         {
             Auth.currentAuth = null;
             Auth.isReady = false;
