@@ -15,15 +15,16 @@ public static class ShareFunctions
 	}
 
 	/// <summary>
-	/// Named values: amount, reward (the localized "Reward" + reward type), day and username.
+	/// Named values: amount, reward (the localized "Reward" + reward type with the amount), day
+	/// (counted from 1, as the daily popup shows it) and username.
 	/// </summary>
 	public static ShareObject GetShareObjectBonus(BonusResponse bonus)
 	{
 		ShareActionTypes type = GetBonusShareType(bonus.bonusType);
 		DictionaryFixed<string, string> values = new DictionaryFixed<string, string>();
 		values.Add("amount", bonus.amount.ToString());
-		values.Add("reward", Localization.Get("Reward" + bonus.rewardType));
-		values.Add("day", bonus.day.ToString());
+		values.Add("reward", string.Format(Localization.Get("Reward" + bonus.rewardType), bonus.amount));
+		values.Add("day", (bonus.day + 1).ToString());
 		FriendInfo myInfo = Friends.GetMyInfo();
 		if (myInfo != null)
 		{
