@@ -25,7 +25,7 @@ public class PaymentSystemFactory
                 break;
             case PartnerKind.Facebook:
                 abstractPaymentService = gameObject.AddComponent<FacebookPlugin>();
-                ((FacebookPlugin)abstractPaymentService).SetPaymentService(gameObject.AddComponent<NopayPaymentService>());
+                ((FacebookPlugin)abstractPaymentService).SetPaymentService(gameObject.AddComponent<DalderioStandalonePaymentService>());
                 break;
             case PartnerKind.Xiaomi:
                 abstractPaymentService = gameObject.AddComponent<XiaomiPaymentService>();
