@@ -58,6 +58,11 @@ public class HostProgram
 		{
 			foreach (string friend in value.Split(',')) FB.testFriends.Add(new KeyValuePair<string, string>(friend.Split(':')[0], friend.Split(':')[1]));
 		}
+		// The web page's arguments: --web-args uid=ID,data=TEXT
+		if (settings.TryGetValue("web-args", out value))
+		{
+			foreach (string pair in value.Split(',')) Utils.webArguments[pair.Split('=')[0]] = pair.Substring(pair.IndexOf('=') + 1);
+		}
 		Engine.sceneBuilder = SceneBuilder.Build;
 		SceneBuilder.RegisterPrefabs();
 	}
