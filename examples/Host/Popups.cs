@@ -15,6 +15,8 @@ public static partial class SceneBuilder
 		list.Add(PopupPrefab("ConfirmPopup", "Text", "OkButton"));
 		list.Add(PopupPrefab("GiftResponsePopup", "Text", "AcceptButton", "RejectButton", "CloseButton"));
 		list.Add(PopupPrefab("SendMassGiftPopup", "Text", "SendButton", "CloseButton"));
+		list.Add(PopupPrefab("WaitingForSharePopup", "Text"));
+		list.Add(PopupPrefab("PopupBlockedPopup", "Text", "OkButton"));
 		return list;
 	}
 

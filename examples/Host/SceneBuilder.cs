@@ -133,6 +133,10 @@ public static partial class SceneBuilder
 		WorldMapLogic logic = root.AddComponent<WorldMapLogic>();
 		logic.Close = Button("Close", root);
 		logic.PlayButton = Button("PlayButton", root);
+		GameObject caption = Make("Caption", logic.PlayButton.gameObject);
+		Make("Text", caption).AddComponent<TextMesh>();
+		caption.AddComponent<TextLabel>();
+		caption.AddComponent<TextLabelLocalize>().key = "PlayButtonText";
 		logic.verticalScrollBar = Make("VerticalScrollBar", root).AddComponent<UIScrollBar>();
 		logic.horizontalScrollBar = Make("HorizontalScrollBar", root).AddComponent<UIScrollBar>();
 		EventDelegate.Add(logic.verticalScrollBar.onChange, logic.VerticalScroll);
