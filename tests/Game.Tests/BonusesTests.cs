@@ -25,6 +25,7 @@ public class BonusesTests
 	/// The game on its map, offline, with no bonus or gift queued and no popup open.
 	static void OnMap()
 	{
+		Friends.currentGifts.Clear();
 		GameRun.Start("Nopay");
 		GameRun.Frames(1f);
 		Engine.LoadScene("WorldMap");
