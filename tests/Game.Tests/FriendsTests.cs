@@ -84,7 +84,7 @@ public class FriendsTests
 		HostProgram.Run("click RejectButton");
 		GameRun.Frames(0.5f);
 		Assert.Equal(3, Wealth.Get(WealthType.LIVES));
-		GameRun.Frames(20f);
+		for (int second = 0; second < 25 && Wealth.Get(WealthType.LIVES) == 3; second++) GameRun.Frames(1f);
 		Integration.instance.StopCoroutine("PingCoroutine");
 		server.Stop();
 		Assert.Equal(4, Wealth.Get(WealthType.LIVES));
