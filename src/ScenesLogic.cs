@@ -28,6 +28,11 @@ public static class ScenesLogic
 		LoadScene(Scenes.Game);
 	}
 
+	public static void LoadEditor()
+	{
+		LoadScene(Scenes.Editor);
+	}
+
 	public static void SetCampaignGameType()
 	{
 		The.gameKind = GameKind.Campaign;

@@ -116,13 +116,6 @@ public static partial class SceneBuilder
 		BuildGamePrefabs(editor);
 	}
 
-	static void BuildGame()
-	{
-		GameObject game = Make("Game", null);
-		BuildGamePrefabs(game);
-		game.AddComponent<SoundFxManager>();
-	}
-
 	public const int MapLevels = 5;
 
 	static void BuildWorldMap()
@@ -205,7 +198,13 @@ public static partial class SceneBuilder
 		prefabs.Lock = CandyPrefabs<Lock>("Lock", colors);
 		prefabs.Bomb = CandyPrefabs<BombWithTimer>("Bomb", colors);
 		prefabs.Linked = CandyPrefabs<LinkedCandy>("Linked", colors);
-		prefabs.Bullet = CandyPrefabs<NormalCandy>("Bullet", colors);
+		prefabs.Bullet = new GameObject[colors];
+		for (int i = 0; i < colors; i++)
+		{
+			prefabs.Bullet[i] = Prefab("Bullet" + (ColorKind)i);
+			prefabs.Bullet[i].AddComponent<SpriteRenderer>().sprite = Sprite("Bullet" + (ColorKind)i);
+			prefabs.Bullet[i].AddComponent<Bullet>();
+		}
 		prefabs.Prefabs = new List<ItemConfig>();
 		AddItem<Infected>(prefabs, ItemKind.Infected);
 		AddItem<HiddenColor>(prefabs, ItemKind.HiddenColor);
@@ -225,11 +224,16 @@ public static partial class SceneBuilder
 
 	static GameObject CandyPrefab<T>(string name) where T : CandyObject
 	{
-		GameObject prefab = Prefab(name);
+		GameObject prefab = Make(name, null);
+		prefab.layer = LayerMask.NameToLayer("Candy");
 		prefab.AddComponent<SpriteRenderer>().sprite = Sprite(name);
 		prefab.AddComponent<CircleCollider2D>();
 		prefab.AddComponent<Rigidbody2D>().isKinematic = true;
-		prefab.AddComponent<T>();
+		T candy = prefab.AddComponent<T>();
+		// The bomb's countdown and the hidden colour's cloud.
+		if (candy is BombWithTimer) Make("Text", Make("Timer", prefab).AddComponent<TextLabel>().gameObject).AddComponent<TextMesh>();
+		if (candy is HiddenColor) ((HiddenColor)(object)candy).clouds = new SpriteRenderer[] { SpriteObject("Cloud", prefab, "cloud") };
+		Engine.MakePrefab(prefab);
 		return prefab;
 	}
 

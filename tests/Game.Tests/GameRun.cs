@@ -25,6 +25,9 @@ public static class GameRun
 		settings["partner"] = partner;
 		settings["server"] = "http://127.0.0.1:1";
 		HostProgram.Configure(settings);
+		// The save of an earlier run in this process goes with its prefs file.
+		The.progress = null;
+		The.level = null;
 		Engine.LoadScene("Loader");
 		Frames(1f);
 	}
