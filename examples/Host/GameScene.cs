@@ -83,13 +83,13 @@ public static partial class SceneBuilder
 			booster.countLabel = Label("Count", booster.countPanel.gameObject);
 		}
 
-		// The pinball: slopes to the flippers, the lanes beside them and the drain between them.
+		// The pinball: slopes down to the flippers and the drain between them.
 		gui.pinballUi = Make("PinballUi", guiObject);
 		for (int side = -1; side <= 1; side += 2)
 		{
 			string name = side < 0 ? "Left" : "Right";
-			GameBox(name + "Slope", pinball, 7 * side, -17.9f, 3.4f, 0.4f, ignoreRaycast, 30 * side);
-			GameObject paddleObject = GameBox(name + "Paddle", pinball, 2.8f * side, -22, 3, 0.4f, ignoreRaycast, 30 * side);
+			GameBox(name + "Slope", pinball, 6.3f * side, -18.8f, 5.2f, 0.4f, ignoreRaycast, 30 * side);
+			GameObject paddleObject = GameBox(name + "Paddle", pinball, 2.8f * side, -22, 3.4f, 0.4f, ignoreRaycast, 30 * side);
 			paddleObject.AddComponent<Rigidbody2D>().isKinematic = true;
 			Paddle paddle = paddleObject.AddComponent<Paddle>();
 			paddle.angle = -20 * side;
@@ -98,7 +98,7 @@ public static partial class SceneBuilder
 			GameScores(pinball, PinballScoresType.SideBump, 4.5f * side, -16.5f, false);
 			GameScores(pinball, PinballScoresType.BlueLED, 6.5f * side, -15, false);
 			GameScores(pinball, PinballScoresType.BlueArrowBottom, 2.8f * side, -20.5f, false);
-			GameScores(pinball, PinballScoresType.SideHole, 4.8f * side, -23, true);
+			GameScores(pinball, PinballScoresType.SideHole, 4.6f * side, -19.3f, true);
 		}
 		gui.pinballUi.SetActive(false);
 
