@@ -38,6 +38,7 @@ public class MiscTests
 	[Fact]
 	public void PausesNest()
 	{
+		GameRun.Start("Nopay");
 		GlobalLogic.ResetPause();
 		GlobalLogic.Pause();
 		GlobalLogic.Pause();
