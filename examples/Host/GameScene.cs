@@ -103,6 +103,7 @@ public static partial class SceneBuilder
 		gui.pinballUi.SetActive(false);
 
 		GamePrefabs prefabs = BuildGamePrefabs(game);
+		GameHelpers(game, prefabs);
 		prefabs.Aim.AddComponent<SpriteRenderer>().sprite = Sprite("aim");
 		prefabs.AimBig.AddComponent<SpriteRenderer>().sprite = Sprite("aimBig");
 		SoundFxManager sounds = game.AddComponent<SoundFxManager>();

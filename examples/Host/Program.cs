@@ -206,6 +206,9 @@ public class HostProgram
 		if (!go.activeInHierarchy) return;
 		Vector3 p = go.transform.position;
 		text.Append(new string(' ', depth * 2)).Append(go.name).Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##})", p.x, p.y));
+		float angle = go.transform.eulerAngles.z;
+		if (angle > 180) angle -= 360;
+		if (Mathf.Abs(angle) > 0.01f) text.Append(string.Format(CultureInfo.InvariantCulture, " turned {0:0.#}", angle));
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			string state = Describe(c);
@@ -228,7 +231,18 @@ public class HostProgram
 		if (ps != null) return "particles " + ps.emitted;
 		Animator animator = c as Animator;
 		if (animator != null) return "animator " + animator.lastTrigger;
+		PlanarReflection reflection = c as PlanarReflection;
+		if (reflection != null) return "PlanarReflection of " + Named(reflection.lastTile) + " for " + Named(reflection.lastCamera);
+		WaterBase water = c as WaterBase;
+		if (water != null) return "WaterBase of " + Named(water.lastTile) + " for " + Named(water.lastCamera);
+		MaterialAnimation animation = c as MaterialAnimation;
+		if (animation != null) return "MaterialAnimation " + animation.properyName + " " + animation.material.GetVector(animation.properyName);
 		Behaviour b = c as Behaviour;
 		return c.GetType().Name + (b != null && !b.enabled ? " disabled" : "");
+	}
+
+	static string Named(Component c)
+	{
+		return c != null ? c.name : "none";
 	}
 }

@@ -225,6 +225,13 @@ namespace UnityEngine
 				b.coroutines.RemoveAll(delegate(Coroutine c) { return c.done; });
 			}
 			Broadcast("LateUpdate", null);
+			// Unity sends OnWillRenderObject to the scripts of each visible renderer, once per camera;
+			// here the one camera sees every enabled renderer.
+			foreach (MonoBehaviour b in LiveBehaviours())
+			{
+				Renderer r = FindMethod(b.GetType(), "OnWillRenderObject") != null ? b.GetComponent<Renderer>() : null;
+				if (r != null && r.enabled && b.started && b.enabled && Camera.current != null) Call(b, "OnWillRenderObject", null);
+			}
 			GUI.BeginPass();
 			Broadcast("OnGUI", null);
 			GUI.EndPass();
