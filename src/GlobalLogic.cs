@@ -362,9 +362,8 @@ public static class GlobalLogic
 			TempBoosters[spellKind] -= num2;
 			delta += num2;
 		}
-		// The count read here includes the remaining temporary boosters, so that sum plus delta is
-		// written into the saved count.
-		int boosterCount = GetBoosterCount(spellKind);
+		// The saved count takes what is left of delta; the remaining temporary boosters stay apart.
+		int boosterCount = GetBoosterCount(spellKind) - TempBoosters[spellKind];
 		The.progress.Boosters[spellKind] = boosterCount + delta;
 		if (delta != 0)
 		{
