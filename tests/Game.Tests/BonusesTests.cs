@@ -25,7 +25,6 @@ public class BonusesTests
 	/// The game on its map, offline, with no bonus or gift queued and no popup open.
 	static void OnMap()
 	{
-		Friends.currentGifts.Clear();
 		GameRun.Start("Nopay");
 		GameRun.Frames(1f);
 		Engine.LoadScene("WorldMap");

@@ -25,9 +25,10 @@ public static class GameRun
 		settings["partner"] = partner;
 		settings["server"] = "http://127.0.0.1:1";
 		HostProgram.Configure(settings);
-		// The save of an earlier run in this process goes with its prefs file.
+		// The save and the gifts of an earlier run in this process go with its prefs file.
 		The.progress = null;
 		The.level = null;
+		Friends.currentGifts.Clear();
 		Engine.LoadScene("Loader");
 		Frames(1f);
 	}
