@@ -2,34 +2,14 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// An item (artifact) bonus: shows the reward, and closing the popup collects amount artifacts of
-/// the kind that bonus.name names. GlobalLogic leaves such a bonus queued (its
-/// OnCollectBonusResponse never removes it), so it is taken off the queue here as the popup opens,
-/// or a recheck while it is open would show it again. Prefab "BonusPopupArtifact": UILabel "Text",
-/// buttons "OkButton" and optionally "CloseButton".
+/// An item (artifact) bonus: closing the popup collects amount artifacts of the kind that
+/// bonus.name names. Prefab "BonusPopupArtifact": UILabel "Text", buttons "OkButton" and optionally "CloseButton".
 /// </summary>
 public class BonusPopupArtifact : IngamePopup
 {
 	public static void ShowPopup(BonusResponse bonus, Action onClose)
 	{
-		if (Auth.loginData != null)
-		{
-			Auth.loginData.bonuses.Remove(bonus);
-		}
-		BonusPopupArtifact popup = Show<BonusPopupArtifact>(delegate
-		{
-			Collect(bonus);
-			if (onClose != null)
-			{
-				onClose();
-			}
-		});
-		if (popup == null)
-		{
-			return;
-		}
-		SetLabel(popup.transform, "Text", string.Format(Localization.Get("Reward" + bonus.rewardType), bonus.amount));
-		SetClick(popup.transform, "OkButton", popup.Close);
+		ShowReward<BonusPopupArtifact>(bonus, delegate { Collect(bonus); }, onClose);
 	}
 
 	static void Collect(BonusResponse bonus)

@@ -2,33 +2,16 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A gold bonus: shows the reward, and closing the popup collects the gold. GlobalLogic leaves such
-/// a bonus queued (its OnCollectBonusResponse never removes it), so it is taken off the queue here
-/// as the popup opens, or a recheck while it is open would show it again. Prefab "BonusPopupGold":
-/// UILabel "Text", buttons "OkButton" and optionally "CloseButton".
+/// A gold bonus: closing the popup collects the gold. Prefab "BonusPopupGold": UILabel "Text", buttons "OkButton" and optionally "CloseButton".
 /// </summary>
 public class BonusPopupGold : IngamePopup
 {
 	public static void ShowPopup(BonusResponse bonus, Action onClose)
 	{
-		if (Auth.loginData != null)
-		{
-			Auth.loginData.bonuses.Remove(bonus);
-		}
-		BonusPopupGold popup = Show<BonusPopupGold>(delegate
+		ShowReward<BonusPopupGold>(bonus, delegate
 		{
 			ProgressLogic.AddGold(bonus.amount);
 			Saves.SaveProgressToServer();
-			if (onClose != null)
-			{
-				onClose();
-			}
-		});
-		if (popup == null)
-		{
-			return;
-		}
-		SetLabel(popup.transform, "Text", string.Format(Localization.Get("Reward" + bonus.rewardType), bonus.amount));
-		SetClick(popup.transform, "OkButton", popup.Close);
+		}, onClose);
 	}
 }

@@ -3,19 +3,12 @@ using UnityEngine;
 
 /// <summary>
 /// A ruby bonus: shows the reward, which is paid elsewhere (a local bonus by its Process, a server
-/// bonus by the server). Prefab "BonusPopupRuby": UILabel "Text", buttons "OkButton" and
-/// optionally "CloseButton".
+/// bonus by the server). Prefab "BonusPopupRuby": UILabel "Text", buttons "OkButton" and optionally "CloseButton".
 /// </summary>
 public class BonusPopupRuby : IngamePopup
 {
 	public static void ShowPopup(BonusResponse bonus, Action onClose)
 	{
-		BonusPopupRuby popup = Show<BonusPopupRuby>(onClose);
-		if (popup == null)
-		{
-			return;
-		}
-		SetLabel(popup.transform, "Text", string.Format(Localization.Get("Reward" + bonus.rewardType), bonus.amount));
-		SetClick(popup.transform, "OkButton", popup.Close);
+		ShowReward<BonusPopupRuby>(bonus, null, onClose);
 	}
 }

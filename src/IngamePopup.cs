@@ -125,6 +125,37 @@ public class IngamePopup : MonoBehaviour
 		return null;
 	}
 
+	/// <summary>
+	/// Shows a bonus's reward in the popup T; its "OkButton" closes it, and closing runs collect (if
+	/// any), then onClose. A collected bonus is taken off the queue as the popup opens: GlobalLogic
+	/// leaves it queued (its OnCollectBonusResponse never removes it), and a recheck while the popup
+	/// is open would show it again.
+	/// </summary>
+	protected static void ShowReward<T>(BonusResponse bonus, Action collect, Action onClose) where T : IngamePopup
+	{
+		if (collect != null && Auth.loginData != null)
+		{
+			Auth.loginData.bonuses.Remove(bonus);
+		}
+		T popup = Show<T>(delegate
+		{
+			if (collect != null)
+			{
+				collect();
+			}
+			if (onClose != null)
+			{
+				onClose();
+			}
+		});
+		if (popup == null)
+		{
+			return;
+		}
+		SetLabel(popup.transform, "Text", string.Format(Localization.Get("Reward" + bonus.rewardType), bonus.amount));
+		SetClick(popup.transform, "OkButton", popup.Close);
+	}
+
 	public static void SetLabel(Transform root, string childName, string text)
 	{
 		Transform child = FindChild(root, childName);
