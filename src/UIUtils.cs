@@ -4,8 +4,9 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Small GUI helpers. Delayed and animated work runs as coroutines on a hidden object that
-/// survives scene loads, made on first use.
+/// Small GUI helpers. Delayed and animated work runs as coroutines on a hidden object of the
+/// current scene, made on first use, so it ends with the scene (the map's invite offer is tried
+/// again on the next load when the map is left within its delay).
 /// </summary>
 public class UIUtils : MonoBehaviour
 {
@@ -15,9 +16,7 @@ public class UIUtils : MonoBehaviour
 	{
 		if (instance == null)
 		{
-			GameObject go = new GameObject("UIUtils");
-			DontDestroyOnLoad(go);
-			instance = go.AddComponent<UIUtils>();
+			instance = new GameObject("UIUtils").AddComponent<UIUtils>();
 		}
 		return instance;
 	}
