@@ -188,18 +188,13 @@ public class EditorGui
 		GUILayout.BeginVertical ();
 
 		StringField ("LevelAuthor", ref level.author, save, x => {
-			// LimitLength's result is dropped and x is returned as typed, so the lambda does not
-			// shorten the string.
-			Utils.LimitLength (x, 40);
-			return x;
+			return Utils.LimitLength (x, 40);
 		});
 		StringField ("LevelAuthorEmail", ref level.authorEmail, save, x => {
-			Utils.LimitLength (x, 50);
-			return x;
+			return Utils.LimitLength (x, 50);
 		});
 		StringField ("LevelDescription", ref level.description, save, x => {
-			Utils.LimitLength (x, 200);
-			return x;
+			return Utils.LimitLength (x, 200);
 		});
 		IntField ("EditorMoveLimit", ref level.MoveLimit, save, null, true);
 		IntField ("EditorTimeLimit", ref level.TimeLimit, save, null, true);

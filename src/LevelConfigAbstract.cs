@@ -47,11 +47,9 @@ public class LevelConfigAbstract : MonoBehaviour
 		MoveLimit = Mathf.Max(0, MoveLimit);
 		TimeLimit = Mathf.Max(0, TimeLimit);
 		TargetScore = Mathf.Max(1, TargetScore);
-		// The result of LimitLength is discarded, so these fields keep their length unless the
-		// call changes them in place.
-		Utils.LimitLength(author, AuthorMaxLength);
-		Utils.LimitLength(authorEmail, AuthorEmailMaxLength);
-		Utils.LimitLength(description, DescriptionMaxLength);
+		author = Utils.LimitLength(author, AuthorMaxLength);
+		authorEmail = Utils.LimitLength(authorEmail, AuthorEmailMaxLength);
+		description = Utils.LimitLength(description, DescriptionMaxLength);
 		if (WinCondition == WinCondition.None)
 		{
 			WinCondition = WinCondition.Scores;

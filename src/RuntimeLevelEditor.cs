@@ -286,18 +286,15 @@ public class RuntimeLevelEditor : MonoBehaviour
     {
         EditorGui.StringField("LevelAuthor", ref author, null, x =>
         {
-            Utils.LimitLength(x, 40);
-            return x;
+            return Utils.LimitLength(x, 40);
         });
         EditorGui.StringField("LevelAuthorEmail", ref authorEmail, null, x =>
         {
-            Utils.LimitLength(x, 50);
-            return x;
+            return Utils.LimitLength(x, 50);
         });
         EditorGui.StringField("LevelDescription", ref description, null, x =>
         {
-            Utils.LimitLength(x, 200);
-            return x;
+            return Utils.LimitLength(x, 200);
         });
         // Grid size is held between 1 and 9 on each side.
         EditorGui.IntField("EditorNumberOfColumns", ref numberOfColumns, null, x => Mathf.Clamp(x, 1, 9));

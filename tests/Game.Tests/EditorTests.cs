@@ -47,6 +47,24 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void AnAuthorPastItsLimitIsCutToItOnSave()
+	{
+		string mark = Guid.NewGuid().ToString("N");
+		string author = "Ann " + new string('x', 53);
+		Editor("gui Create\ntype Author " + author + "\ntype Description " + mark + "\ngui Create level", "http://127.0.0.1:1");
+		string file = LevelFile(mark);
+		try
+		{
+			LevelConfig level = LevelConfig.Deserialize(File.ReadAllText(file), new GameObject().AddComponent<LevelConfig>());
+			Assert.Equal(author.Substring(0, LevelConfigAbstract.AuthorMaxLength), level.author);
+		}
+		finally
+		{
+			File.Delete(file);
+		}
+	}
+
+	[Fact]
 	public void PublishShowsTheServersRefusalAndSendsAgain()
 	{
 		GameServer server;
