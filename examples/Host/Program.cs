@@ -38,6 +38,7 @@ public class HostProgram
 			Console.WriteLine("> " + line);
 			if (!Run(line)) break;
 		}
+		Engine.Quit();
 		PlayerPrefs.Save();
 	}
 

@@ -208,6 +208,12 @@ namespace UnityEngine
 			if (after != null) after();
 		}
 
+		/// Sends OnApplicationQuit to the live scripts, as Unity does when the application quits.
+		public static void Quit()
+		{
+			foreach (MonoBehaviour b in LiveBehaviours()) Call(b, "OnApplicationQuit", null);
+		}
+
 		/// Runs one frame of dt seconds of real time.
 		public static void Step(float dt)
 		{

@@ -122,7 +122,8 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
+		/// The game's data, shipped beside the build as Resources/.
+		public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string lastOpenedUrl;
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }

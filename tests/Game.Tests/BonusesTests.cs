@@ -16,7 +16,7 @@ public class BonusesTests
 		Assert.Contains("Text (0, 0) [label \"You get 10 rubies!\"]", output);
 		Assert.Contains("Day (0, 0) [label \"Day 1\"]", output);
 		Assert.Contains("Text (0, 0) [label \"You get 5 rubies!\"]", output);
-		Assert.EndsWith("> dump DailyBonusPopup\n> quit\n", output.Replace("\r", ""));
+		Assert.Contains("> dump DailyBonusPopup\n> quit\n", output.Replace("\r", ""));
 		output = GameRun.RunHost("wait 2\ndump DailyBonusPopup\nquit\n", "--prefs", prefs);
 		Assert.Contains("Wealth: rubies 35,", output);
 		Assert.DoesNotContain("DailyBonusPopup (", output);
