@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// An item (artifact) bonus: closing the popup collects amount artifacts of the kind that
-/// bonus.name names. Prefab "BonusPopupArtifact": UILabel "Text", buttons "OkButton" and optionally "CloseButton".
+/// bonus.name names. Prefab "BonusPopupArtifact": UILabel "Text", buttons "OkButton", "ShareButton", "FacebookShareButton" and optionally "CloseButton".
 /// </summary>
 public class BonusPopupArtifact : IngamePopup
 {

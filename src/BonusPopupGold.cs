@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A gold bonus: closing the popup collects the gold. Prefab "BonusPopupGold": UILabel "Text", buttons "OkButton" and optionally "CloseButton".
+/// A gold bonus: closing the popup collects the gold. Prefab "BonusPopupGold": UILabel "Text", buttons "OkButton", "ShareButton", "FacebookShareButton" and optionally "CloseButton".
 /// </summary>
 public class BonusPopupGold : IngamePopup
 {

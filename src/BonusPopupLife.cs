@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A life bonus: closing the popup collects the lives. Prefab "BonusPopupLife": UILabel "Text", buttons "OkButton" and optionally "CloseButton".
+/// A life bonus: closing the popup collects the lives. Prefab "BonusPopupLife": UILabel "Text", buttons "OkButton", "ShareButton", "FacebookShareButton" and optionally "CloseButton".
 /// </summary>
 public class BonusPopupLife : IngamePopup
 {

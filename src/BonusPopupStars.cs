@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A star bonus: closing the popup collects the stars. Prefab "BonusPopupStars": UILabel "Text", buttons "OkButton" and optionally "CloseButton".
+/// A star bonus: closing the popup collects the stars. Prefab "BonusPopupStars": UILabel "Text", buttons "OkButton", "ShareButton", "FacebookShareButton" and optionally "CloseButton".
 /// </summary>
 public class BonusPopupStars : IngamePopup
 {

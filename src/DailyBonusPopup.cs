@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// The chained daily bonus: its day (bonus.day counts from 0) and its reward. Prefab
-/// "DailyBonusPopup": UILabels "Title", "Day" and "Text", buttons "CollectButton" and optionally
-/// "CloseButton". Either button closes it and runs onCollect, which applies the bonus.
+/// "DailyBonusPopup": UILabels "Title", "Day" and "Text", buttons "CollectButton", "ShareButton",
+/// "FacebookShareButton" and optionally "CloseButton". Collect and close close it and run
+/// onCollect, which applies the bonus.
 /// </summary>
 public class DailyBonusPopup : IngamePopup
 {
@@ -19,5 +20,6 @@ public class DailyBonusPopup : IngamePopup
 		SetLabel(popup.transform, "Day", string.Format(Localization.Get("DailyBonusDay"), bonus.day + 1));
 		SetLabel(popup.transform, "Text", string.Format(Localization.Get("Reward" + bonus.rewardType), bonus.amount));
 		SetClick(popup.transform, "CollectButton", popup.Close);
+		SetShareButtons(popup.transform, bonus);
 	}
 }

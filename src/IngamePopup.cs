@@ -154,6 +154,16 @@ public class IngamePopup : MonoBehaviour
 		}
 		SetLabel(popup.transform, "Text", string.Format(Localization.Get("Reward" + bonus.rewardType), bonus.amount));
 		SetClick(popup.transform, "OkButton", popup.Close);
+		SetShareButtons(popup.transform, bonus);
+	}
+
+	/// <summary>
+	/// Hands the popup's "ShareButton" and "FacebookShareButton" to Share.ChooseShareButton, which
+	/// shows the one that fits the partner (or none); a click on it shares the bonus.
+	/// </summary>
+	protected static void SetShareButtons(Transform root, BonusResponse bonus)
+	{
+		Share.ChooseShareButton(delegate { Share.ShareBonus(bonus, false); }, FindChild(root, "ShareButton").GetComponent<UIButton>(), FindChild(root, "FacebookShareButton").GetComponent<UIButton>());
 	}
 
 	public static void SetLabel(Transform root, string childName, string text)

@@ -10,8 +10,8 @@ public static partial class SceneBuilder
 		List<PrefabConfig> list = new List<PrefabConfig>();
 		list.Add(PopupPrefab("InviteFriendsSimplePopup", "Text", "InviteButton", "CloseButton"));
 		list.Add(PopupPrefab("LoginPopup", "Text", "FacebookLoginButton", "GoogleLoginButton", "OkLoginButton", "CloseButton"));
-		list.Add(PopupPrefab("DailyBonusPopup", "Title", "Day", "Text", "CollectButton"));
-		foreach (string reward in new string[] { "Ruby", "Stars", "Gold", "Life", "Artifact" }) list.Add(PopupPrefab("BonusPopup" + reward, "Text", "OkButton"));
+		list.Add(PopupPrefab("DailyBonusPopup", "Title", "Day", "Text", "CollectButton", "ShareButton", "FacebookShareButton"));
+		foreach (string reward in new string[] { "Ruby", "Stars", "Gold", "Life", "Artifact" }) list.Add(PopupPrefab("BonusPopup" + reward, "Text", "OkButton", "ShareButton", "FacebookShareButton"));
 		list.Add(PopupPrefab("ConfirmPopup", "Text", "OkButton"));
 		list.Add(PopupPrefab("GiftResponsePopup", "Text", "AcceptButton", "RejectButton", "CloseButton"));
 		list.Add(PopupPrefab("SendMassGiftPopup", "Text", "SendButton", "CloseButton"));

@@ -97,14 +97,15 @@ public class FacebookTests : IDisposable
 	}
 
 	[Fact]
-	public void ABonusShareNamesTheRewardAndTheDayAsThePopupShowsThem()
+	public void ABonusPopupsShareButtonPostsTheRewardAndTheDayAsThePopupShowsThem()
 	{
 		BonusResponse bonus = new BonusResponse();
 		bonus.bonusType = BonusType.PER_DAY_CHAINED;
 		bonus.rewardType = RewardType.RUBIES;
 		bonus.amount = 5;
 		bonus.day = 2;
-		Share.ShareBonus(bonus, false);
+		DailyBonusPopup.ShowPopup(bonus, null);
+		HostProgram.Run("click FacebookShareButton");
 		Dictionary<string, string> feed = LastFeed();
 		Assert.Equal("Anna got the day 3 bonus!", feed["linkName"]);
 		Assert.Equal("Anna plays every day: day 3 brings a bonus. You get 5 rubies!", feed["linkDescription"]);
