@@ -26,5 +26,7 @@ public class MissionPopup : IngamePopup
 		SetLabel(popup.transform, "Title", string.Format(Localization.Get("MissionTitle"), CampaignLevelIndex.GetLevelNumber(level)));
 		SetLabel(popup.transform, "Text", level.GetFullTargetText());
 		SetClick(popup.transform, "OkButton", popup.Close);
+		SetChildActive(popup.transform, "LeaderboardButton", Integration.EnabledLeaderboards());
+		SetClick(popup.transform, "LeaderboardButton", delegate { Integration.ShowLeaderboard(level.Campaign, level.Index); });
 	}
 }

@@ -114,7 +114,7 @@ public static partial class SceneBuilder
 			field.SetValue(sounds, clip);
 		}
 
-		GameObject mission = GamePopup("MissionPopup", "Title Text", "OkButton CloseButton");
+		GameObject mission = GamePopup("MissionPopup", "Title Text", "OkButton CloseButton LeaderboardButton");
 		GameObject confirm = GamePopup("ConfirmPopup", "Text", "OkButton");
 		GameObject spellPopup = GamePopup("SpellPopup", "Title Text Count", "UseButton BuyButton CloseButton");
 		Make("Icon", spellPopup).AddComponent<UISprite>();

@@ -106,6 +106,8 @@ public class MatchTests
 		Assert.True(logic.MoveAndReflect(ref position, new Vector3(0.4f, 1, 0)));
 		Assert.Equal(7.8, position.x, 3);
 		Assert.False(logic.MoveAndReflect(ref position, new Vector3(-0.4f, 1, 0)));
+		GameGui.instance.ShowObjectives();
+		Assert.Null(HostProgram.Find("LeaderboardButton"));
 	}
 
 	[Fact]
