@@ -111,9 +111,9 @@ public class GameLogic : MonoBehaviour
     int combo;
 
     /// <summary>
-    /// Times a cell of the top row was emptied.
+    /// The top-row cells that held a piece when the board was built.
     /// </summary>
-    int emptiedCells;
+    List<Cell> startTopRow = new List<Cell>();
 
     int bulletsMade;
     bool boardReady;
@@ -203,6 +203,7 @@ public class GameLogic : MonoBehaviour
         {
             candy.AfterStart();
         }
+        startTopRow.AddRange(Array.FindAll(cells[0], delegate(Cell c) { return !c.IsEmpty(); }));
         boardReady = true;
     }
 
@@ -560,12 +561,13 @@ public class GameLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// Top-row cells still to empty under WinCondition.EmptyCells: below zero once more were
-    /// emptied than the level asks.
+    /// Top-row cells still to empty under WinCondition.EmptyCells: the target less the top-row
+    /// cells that held a piece at the start and are empty now, so a refilled one counts again;
+    /// below zero once more are empty than the level asks.
     /// </summary>
     public int GetLeftEmptyCells()
     {
-        return The.level.TargetEmptyCells - emptiedCells;
+        return The.level.TargetEmptyCells - startTopRow.FindAll(delegate(Cell c) { return c.IsEmpty(); }).Count;
     }
 
     /// <summary>
@@ -903,7 +905,6 @@ public class GameLogic : MonoBehaviour
     {
         if (boardReady && cell.row == 0)
         {
-            emptiedCells++;
             GameGui.instance.SyncStarCount(cell);
         }
     }

@@ -133,9 +133,14 @@ public class MatchTests
 	public void EmptyingTheTopRowWinsAtOnceAndTimeRunningOutLoses()
 	{
 		GameRun.Start("Nopay");
-		GameLogic logic = Play(Level(WinCondition.EmptyCells, 9, 0, 3, "gg"));
-		Assert.Equal(3, logic.GetLeftEmptyCells());
+		GameLogic logic = Play(Level(WinCondition.EmptyCells, 9, 0, 2, "gg"));
+		Assert.Equal(2, logic.GetLeftEmptyCells());
 		Land(ColorKind.Green0, HostProgram.Find("Ceiling"), 2, 0);
+		Assert.Equal(0, logic.GetLeftEmptyCells());
+		Land(ColorKind.Red1, HostProgram.Find("Ceiling"), 0, 0);
+		Assert.Equal(1, logic.GetLeftEmptyCells());
+		Land(ColorKind.Red1, HostProgram.Find("Ceiling"), 1, 0);
+		Land(ColorKind.Red1, HostProgram.Find("Ceiling"), 2, 0);
 		Assert.Equal(0, logic.GetLeftEmptyCells());
 		GameRun.Frames(0.5f);
 		Assert.True(Logged("Level won"));
