@@ -18,7 +18,7 @@ public class MissionPopup : IngamePopup
 			}
 			return;
 		}
-		MissionPopup popup = Show<MissionPopup>(onClose);
+		MissionPopup popup = Show<MissionPopup>("MissionPopup", onClose, true);
 		if (popup == null)
 		{
 			return;
