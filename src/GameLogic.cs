@@ -606,19 +606,21 @@ public class GameLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// The move booster needs a level with a move limit and the time one a level with a time
-    /// limit; the others suit every level.
+    /// Only a booster whose cast does something here: the move boosters need a level with a move
+    /// limit, the long aim and the explosive ball suit every level; the others have no cast.
     /// </summary>
     public bool IsSpellAvailable(SpellKind spell)
     {
         switch (spell)
         {
         case SpellKind.AddMoves:
+        case SpellKind.AdditionalBall:
             return The.level.IsMoveLimit;
-        case SpellKind.AddTime:
-            return The.level.IsTimeLimit;
+        case SpellKind.SuperAim:
+        case SpellKind.ExplosiveBall:
+            return true;
         }
-        return true;
+        return false;
     }
 
     /// <summary>

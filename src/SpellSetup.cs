@@ -12,9 +12,9 @@ public static class SpellSetup
 			{
 				{ SpellKind.AddMoves, 2 },
 				{ SpellKind.AddTime, 2 },
-				{ SpellKind.AdditionalBall, 4 },
-				{ SpellKind.SuperAim, 6 },
-				{ SpellKind.ExplosiveBall, 8 },
+				{ SpellKind.AdditionalBall, 3 },
+				{ SpellKind.SuperAim, 4 },
+				{ SpellKind.ExplosiveBall, 5 },
 				{ SpellKind.TimeFreeze, 10 },
 				{ SpellKind.Joker, 12 },
 			}

@@ -62,14 +62,15 @@ public class BoosterTests
 		MatchTests.Play(MatchTests.Level(WinCondition.Scores, 9, 0, 100000, "gry"));
 		Assert.False(GlobalLogic.IsSpellAvailable(SpellKind.AddMoves));
 		Assert.Equal("BoosterLocked", HostProgram.Find("105BoosterAddMoves").GetComponent<UISprite>().spriteName);
-		The.progress.GetCampaignProgress(Campaign.FirstCampaign).UnlockLevel(4);
+		The.progress.GetCampaignProgress(Campaign.FirstCampaign).UnlockLevel(3);
 		Assert.True(GlobalLogic.IsSpellAvailable(SpellKind.AddMoves));
 		Assert.True(GlobalLogic.IsSpellAvailable(SpellKind.AdditionalBall));
 		Assert.False(GlobalLogic.IsSpellAvailable(SpellKind.AddTime));
 		Assert.False(GlobalLogic.IsSpellAvailable(SpellKind.SuperAim));
 
 		MatchTests.Play(MatchTests.Level(WinCondition.Scores, 0, 60, 100000, "gry"));
-		Assert.True(The.progress.IsSpellAvailable(SpellKind.AddTime));
+		Assert.False(The.progress.IsSpellAvailable(SpellKind.AddTime));
 		Assert.False(The.progress.IsSpellAvailable(SpellKind.AddMoves));
+		Assert.False(The.progress.IsSpellAvailable(SpellKind.AdditionalBall));
 	}
 }
