@@ -527,7 +527,7 @@ public class CampaignMapUnity : MonoBehaviour
         CheckInit();
         scrolling = false;
         dragging = true;
-        dragPointer = Input.mousePosition;
+        dragPointer = Camera.main.ScreenToWorldPoint(Input.mousePosition);
     }
 
     /// <summary>
@@ -540,7 +540,7 @@ public class CampaignMapUnity : MonoBehaviour
         {
             if (Input.GetMouseButton(0))
             {
-                Vector3 pointer = Input.mousePosition;
+                Vector3 pointer = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 Vector3 position = transform.position;
                 if (CanScrollX())
                 {

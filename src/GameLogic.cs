@@ -239,7 +239,7 @@ public class GameLogic : MonoBehaviour
             StartCoroutine(Pinball());
             return;
         }
-        Vector2 direction = Input.mousePosition - GetBulletPosition(0);
+        Vector2 direction = Camera.main.ScreenToWorldPoint(Input.mousePosition) - GetBulletPosition(0);
         // The gun shoots upwards only, and not while a popup covers the board.
         bool aiming = ready && !paused && direction.y > 0 && !IngamePopup.PopupsShown();
         if (aiming)

@@ -8,7 +8,8 @@ public static partial class SceneBuilder
 {
 	static void GameHelpers(GameObject game, GamePrefabs prefabs)
 	{
-		Make("Camera", null).AddComponent<Camera>();
+		// It sees the board from the ceiling (y = 9.5) down to the bottom border (y = -10.5).
+		Make("Camera", null, 0, -0.5f).AddComponent<Camera>().orthographicSize = 10;
 		foreach (Scores scores in game.GetComponentsInChildren<Scores>())
 		{
 			if (scores.type != PinballScoresType.SideBump) continue;

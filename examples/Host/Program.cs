@@ -96,7 +96,8 @@ public class HostProgram
 			break;
 		case "mouse":
 		case "tap":
-			Input.mousePosition = new Vector3(float.Parse(words[0], CultureInfo.InvariantCulture), float.Parse(words[1], CultureInfo.InvariantCulture), 0);
+			// A world point, turned into screen pixels through the scene's camera.
+			Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(float.Parse(words[0], CultureInfo.InvariantCulture), float.Parse(words[1], CultureInfo.InvariantCulture), 0));
 			if (command == "tap")
 			{
 				Input.QueueTap();

@@ -189,7 +189,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// The host's camera maps screen points one to one onto world points.
+	/// An orthographic camera looking along z: the screen's height spans 2 * orthographicSize world
+	/// units centred on the camera's position, and its width as many more as the screen is wider.
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5;
@@ -198,8 +199,20 @@ namespace UnityEngine
 		/// The camera rendering right now; nothing renders here, so it is the main one.
 		public static Camera current { get { return main; } }
 
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
-		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
+		/// A screen point in pixels (z the distance from the camera) to the world.
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			float unitsPerPixel = 2 * orthographicSize / Screen.height;
+			Vector3 c = transform.position;
+			return new Vector3(c.x + (p.x - Screen.width / 2f) * unitsPerPixel, c.y + (p.y - Screen.height / 2f) * unitsPerPixel, c.z + p.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			float pixelsPerUnit = Screen.height / (2 * orthographicSize);
+			Vector3 c = transform.position;
+			return new Vector3(Screen.width / 2f + (p.x - c.x) * pixelsPerUnit, Screen.height / 2f + (p.y - c.y) * pixelsPerUnit, p.z - c.z);
+		}
 	}
 
 	public class Collider : Component

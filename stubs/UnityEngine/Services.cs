@@ -52,7 +52,7 @@ namespace UnityEngine
 		static readonly List<KeyCode> releaseNext = new List<KeyCode>();
 		static int tapState;
 
-		/// The pointer, in world units (the host's camera maps the screen one to one onto the world).
+		/// The pointer, in screen pixels.
 		public static Vector3 mousePosition;
 
 		/// The keys go down together on the next frame and up on the one after.
@@ -93,7 +93,7 @@ namespace UnityEngine
 				tapState = 2;
 				held.Add(KeyCode.Mouse0);
 				down.Add(KeyCode.Mouse0);
-				Collider2D hit = Physics2D.OverlapPoint(mousePosition);
+				Collider2D hit = Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(mousePosition));
 				if (hit != null) hit.gameObject.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
 			}
 			else if (tapState == 2)
