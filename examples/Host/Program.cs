@@ -80,7 +80,8 @@ public class HostProgram
 			Wait(float.Parse(rest, CultureInfo.InvariantCulture));
 			return true;
 		case "click":
-			Send(rest, "OnClick", null);
+			if (IsDisabled(rest)) Console.WriteLine(rest + " is disabled");
+			else Send(rest, "OnClick", null);
 			break;
 		case "press":
 			Send(words[0], "OnPress", bool.Parse(words[1]));
@@ -187,6 +188,17 @@ public class HostProgram
 			return;
 		}
 		bar.value = value;
+	}
+
+	/// No pointer reaches an object whose collider or UIButton is off.
+	static bool IsDisabled(string name)
+	{
+		GameObject go = Find(name);
+		if (go == null) return false;
+		Collider collider = go.GetComponent<Collider>();
+		Collider2D collider2d = go.GetComponent<Collider2D>();
+		UIButton button = go.GetComponent<UIButton>();
+		return (collider != null && !collider.enabled) || (collider2d != null && !collider2d.enabled) || (button != null && !(button.enabled && button.isEnabled));
 	}
 
 	/// The active objects (or one of them, with its children) and the state of their components.
