@@ -111,9 +111,9 @@ public class GameLogic : MonoBehaviour
     int combo;
 
     /// <summary>
-    /// Times a cell of the top row was emptied.
+    /// The top-row cells that held a piece when the board was built.
     /// </summary>
-    int emptiedCells;
+    List<Cell> startTopRow = new List<Cell>();
 
     int bulletsMade;
     bool boardReady;
@@ -203,6 +203,7 @@ public class GameLogic : MonoBehaviour
         {
             candy.AfterStart();
         }
+        startTopRow.AddRange(Array.FindAll(cells[0], delegate(Cell c) { return !c.IsEmpty(); }));
         boardReady = true;
     }
 
@@ -238,7 +239,7 @@ public class GameLogic : MonoBehaviour
             StartCoroutine(Pinball());
             return;
         }
-        Vector2 direction = Input.mousePosition - GetBulletPosition(0);
+        Vector2 direction = Camera.main.ScreenToWorldPoint(Input.mousePosition) - GetBulletPosition(0);
         // The gun shoots upwards only, and not while a popup covers the board.
         bool aiming = ready && !paused && direction.y > 0 && !IngamePopup.PopupsShown();
         if (aiming)
@@ -560,12 +561,13 @@ public class GameLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// Top-row cells still to empty under WinCondition.EmptyCells: below zero once more were
-    /// emptied than the level asks.
+    /// Top-row cells still to empty under WinCondition.EmptyCells: the target less the top-row
+    /// cells that held a piece at the start and are empty now, so a refilled one counts again;
+    /// below zero once more are empty than the level asks.
     /// </summary>
     public int GetLeftEmptyCells()
     {
-        return The.level.TargetEmptyCells - emptiedCells;
+        return The.level.TargetEmptyCells - startTopRow.FindAll(delegate(Cell c) { return c.IsEmpty(); }).Count;
     }
 
     /// <summary>
@@ -604,19 +606,21 @@ public class GameLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// The move booster needs a level with a move limit and the time one a level with a time
-    /// limit; the others suit every level.
+    /// Only a booster whose cast does something here: the move boosters need a level with a move
+    /// limit, the long aim and the explosive ball suit every level; the others have no cast.
     /// </summary>
     public bool IsSpellAvailable(SpellKind spell)
     {
         switch (spell)
         {
         case SpellKind.AddMoves:
+        case SpellKind.AdditionalBall:
             return The.level.IsMoveLimit;
-        case SpellKind.AddTime:
-            return The.level.IsTimeLimit;
+        case SpellKind.SuperAim:
+        case SpellKind.ExplosiveBall:
+            return true;
         }
-        return true;
+        return false;
     }
 
     /// <summary>
@@ -903,7 +907,6 @@ public class GameLogic : MonoBehaviour
     {
         if (boardReady && cell.row == 0)
         {
-            emptiedCells++;
             GameGui.instance.SyncStarCount(cell);
         }
     }

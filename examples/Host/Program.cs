@@ -81,7 +81,8 @@ public class HostProgram
 			Wait(float.Parse(rest, CultureInfo.InvariantCulture));
 			return true;
 		case "click":
-			Send(rest, "OnClick", null);
+			if (IsDisabled(rest)) Console.WriteLine(rest + " is disabled");
+			else Send(rest, "OnClick", null);
 			break;
 		case "press":
 			Send(words[0], "OnPress", bool.Parse(words[1]));
@@ -97,7 +98,8 @@ public class HostProgram
 			break;
 		case "mouse":
 		case "tap":
-			Input.mousePosition = new Vector3(float.Parse(words[0], CultureInfo.InvariantCulture), float.Parse(words[1], CultureInfo.InvariantCulture), 0);
+			// A world point, turned into screen pixels through the scene's camera.
+			Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(float.Parse(words[0], CultureInfo.InvariantCulture), float.Parse(words[1], CultureInfo.InvariantCulture), 0));
 			if (command == "tap")
 			{
 				Input.QueueTap();
@@ -187,6 +189,17 @@ public class HostProgram
 			return;
 		}
 		bar.value = value;
+	}
+
+	/// No pointer reaches an object whose collider or UIButton is off.
+	static bool IsDisabled(string name)
+	{
+		GameObject go = Find(name);
+		if (go == null) return false;
+		Collider collider = go.GetComponent<Collider>();
+		Collider2D collider2d = go.GetComponent<Collider2D>();
+		UIButton button = go.GetComponent<UIButton>();
+		return (collider != null && !collider.enabled) || (collider2d != null && !collider2d.enabled) || (button != null && !(button.enabled && button.isEnabled));
 	}
 
 	/// The active objects (or one of them, with its children) and the state of their components.
