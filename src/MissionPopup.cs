@@ -2,8 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The level's target. Prefab "MissionPopup": UILabels "Title" (the level number) and "Text" (the
-/// full target text), buttons "OkButton" and optionally "CloseButton".
+/// The level's target; the match is paused while it is open. Prefab "MissionPopup": UILabels
+/// "Title" (the level number) and "Text" (the full target text), buttons "OkButton",
+/// "LeaderboardButton" (shown where the partner has leaderboards) and optionally "CloseButton".
 /// </summary>
 public class MissionPopup : IngamePopup
 {
