@@ -156,10 +156,6 @@ public class GameLogic : MonoBehaviour
         LevelConfig level = The.level;
         MoveLimit = GlobalLogic.GetLimitUsingDynamicDifficulty(level, level.MoveLimit);
         TimeLimit = GlobalLogic.GetLimitUsingDynamicDifficulty(level, level.TimeLimit);
-        if (The.gameKind == GameKind.Campaign)
-        {
-            Wealth.Consume(WealthType.LIVES, 1, TransactionType.SpendLife);
-        }
         Debug.Log("Level " + level.Name + ": " + level.WinCondition + ", moves " + MoveLimit + ", time " + TimeLimit);
         BuildBoard(level);
         foreach (ItemGeneratorConfig generator in level.ItemGenerator)

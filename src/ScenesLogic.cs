@@ -17,7 +17,13 @@ public static class ScenesLogic
 
 	public static void LoadNextUnlockedLevel()
 	{
-		The.level = ProgressLogic.GetNextUnlockedLevel();
+		LevelConfig level = ProgressLogic.GetNextUnlockedLevel();
+		if (!Wealth.Consume(WealthType.LIVES, 1, TransactionType.SpendLife))
+		{
+			GuiBase.ShowLifeAndVipPopup();
+			return;
+		}
+		The.level = level;
 		LoadScene(Scenes.Game);
 	}
 

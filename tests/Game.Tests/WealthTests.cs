@@ -126,6 +126,17 @@ public class WealthTests : IDisposable
 	}
 
 	[Fact]
+	public void CampaignPlayWithNoLifeLeftOpensTheLifeWindowAndStartsNoMatch()
+	{
+		Wealth.Set(WealthType.LIVES, 0);
+		HostProgram.Run("click PlayButton");
+		Assert.Equal("WorldMap", Application.loadedLevelName);
+		Assert.Equal(0, Wealth.Get(WealthType.LIVES));
+		Assert.NotNull(GameObject.Find("LifeAndVipPopup"));
+		Wealth.Set(WealthType.LIVES, RubySetup.MaxLives);
+	}
+
+	[Fact]
 	public void ConversionsTakeRubiesAtTheirRatesAndRefuseWhatIsNotThere()
 	{
 		Wealth.Set(WealthType.RUBIES, 30);
