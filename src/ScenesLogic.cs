@@ -18,6 +18,10 @@ public static class ScenesLogic
 	public static void LoadNextUnlockedLevel()
 	{
 		LevelConfig level = ProgressLogic.GetNextUnlockedLevel();
+		if (level == null)
+		{
+			return;
+		}
 		if (!Wealth.Consume(WealthType.LIVES, 1, TransactionType.SpendLife))
 		{
 			GuiBase.ShowLifeAndVipPopup();

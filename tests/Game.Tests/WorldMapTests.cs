@@ -40,6 +40,11 @@ public class WorldMapTests
 		HostProgram.Run("click PlayButton");
 		Assert.Equal("Game", Application.loadedLevelName);
 		Assert.Equal(5, The.level.Index);
+		ProgressLogic.SetLevelCompleted(Campaign.FirstCampaign, 5, 3000);
+		Engine.LoadScene("WorldMap");
+		GameRun.Frames(0.1f);
+		HostProgram.Run("click PlayButton");
+		Assert.Equal("WorldMap", Application.loadedLevelName);
 		The.progress = null;
 		The.level = null;
 	}
