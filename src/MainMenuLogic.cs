@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The menu scene's script; GlobalLogic pauses it with the match and the map.
+/// The menu scene's script: its Play button goes back to the map; GlobalLogic pauses it with the
+/// match and the map.
 /// </summary>
 public class MainMenuLogic : MonoBehaviour
 {
@@ -9,5 +10,9 @@ public class MainMenuLogic : MonoBehaviour
 	}
 
 	public static void Unpause() {
+	}
+
+	public void Play() {
+		ScenesLogic.LoadMap();
 	}
 }

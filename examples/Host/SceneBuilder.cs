@@ -16,7 +16,8 @@ public static partial class SceneBuilder
 			BuildLoader();
 			break;
 		case "Menu":
-			Make("Menu", null).AddComponent<MainMenuLogic>();
+			GameObject menu = Make("Menu", null);
+			EventDelegate.Add(Button("PlayButton", menu).onClick, menu.AddComponent<MainMenuLogic>().Play);
 			break;
 		case "WorldMap":
 			BuildWorldMap();
