@@ -23,6 +23,11 @@ public class HostProgram
 		}
 		if (settings.ContainsKey("scene")) scene = settings["scene"];
 		if (settings.ContainsKey("script")) script = settings["script"];
+		if (settings.ContainsKey("partner") && (PartnerKind)Enum.Parse(typeof(PartnerKind), settings["partner"]) == PartnerKind.Cheats)
+		{
+			Console.WriteLine("Cheats is the game's test service and is chosen only by tests; choose another partner.");
+			return;
+		}
 		Debug.handler = delegate(LogType type, string message)
 		{
 			Console.WriteLine(type == LogType.Log ? message : type + ": " + message);
@@ -121,6 +126,11 @@ public class HostProgram
 			break;
 		case "send":
 			string[] sendParts = rest.Split(new char[] { ' ' }, 3);
+			if (sendParts[1] == "OnPurchase")
+			{
+				Console.WriteLine("not delivered: the store's purchase answers (OnPurchase) stay unpaid here");
+				return true;
+			}
 			Send(sendParts[0], sendParts[1], sendParts.Length > 2 ? sendParts[2] : null);
 			break;
 		case "scene":

@@ -22,9 +22,10 @@ public class FriendsTests
 		return string.Join(",", uids);
 	}
 
-	static string Host(string url, string device, string script)
+	/// A Facebook player of the host process, with one Facebook friend.
+	static string Host(string url, string user, string friend, string script)
 	{
-		return GameRun.RunHost(script, "--partner", "Cheats", "--server", url, "--prefs", GameRun.TempFile("prefs"), "--device", device);
+		return GameRun.RunHost(script, "--partner", "Facebook", "--server", url, "--prefs", GameRun.TempFile("prefs"), "--device", user, "--fb-user", user, "--fb-friends", friend);
 	}
 
 	[Fact]
@@ -36,8 +37,8 @@ public class FriendsTests
 		The.progress = null;
 		SignInTests.Boot(url);
 		Account b = new Account();
-		b.uid = "devB";
-		b.partner = "deviceAuth";
+		b.uid = "1002";
+		b.partner = "fba";
 		b.token = "tokB";
 		state.accounts.Add(b);
 		Auth.currentAuth = new AuthData("tokB");
@@ -46,12 +47,12 @@ public class FriendsTests
 		GameRun.Frames(0.5f);
 		The.progress = null;
 		Auth.currentAuth = null;
-		string a = Host(url, "devA", "wait 3\nsend IntegrationService SyncFriends [{\"uid\":\"devB\",\"name\":\"Bob\"}]\nwait 1\nscene WorldMap\nwait 1\ndump Level3\nclick SendButton\nwait 1\n");
-		string bOutput = Host(url, "devB", "wait 3\n");
+		string a = Host(url, "1001", "1002:Bob", "wait 3\nscene WorldMap\nwait 1\ndump Level3\nclick SendButton\nwait 1\n");
+		string bOutput = Host(url, "1002", "1001:Ann", "wait 3\n");
 		server.Stop();
 		Assert.Contains("[label \"Bob\"]", a.Split(new string[] { "> dump Level3" }, StringSplitOptions.None)[1]);
-		Assert.Contains("Friend:FriendInfo: devA", bOutput);
-		Assert.Contains("from devA, type GIFT", bOutput);
+		Assert.Contains("Friend:FriendInfo: 1001", bOutput);
+		Assert.Contains("from 1001, type GIFT", bOutput);
 	}
 
 	[Fact]

@@ -32,13 +32,24 @@ public class SignInTests
 	{
 		GameServer server;
 		ServerState state = new ServerState();
-		string url = GameRun.StartServer(out server, state);
-		string output = GameRun.RunHost("wait 3\nquit\n", "--partner", "Cheats", "--server", url, "--prefs", GameRun.TempFile("prefs"), "--device", "dev-1");
+		Boot(GameRun.StartServer(out server, state));
+		string device = SystemInfo.deviceUniqueIdentifier;
+		SystemInfo.deviceUniqueIdentifier = "dev-1";
+		Integration.SetDeviceID();
+		PartnerSetup.SetPartner(PartnerKind.Cheats);
+		AbstractPaymentService original = The.paymentService;
+		The.paymentService = PaymentSystemFactory.CreatePaymentService(Integration.instance.gameObject, string.Empty, true);
+		Payments.InitPaymentService();
+		GameRun.Frames(1f);
 		server.Stop();
-		Assert.Single(state.accounts);
-		Assert.Equal("dev-1", state.accounts[0].uid);
-		Assert.Contains("loginToken: LoginToken: " + state.accounts[0].token, output);
-		Assert.Contains("logged in True", output);
+		Object.Destroy(The.paymentService);
+		The.paymentService = original;
+		PartnerSetup.SetPartner(PartnerKind.Nopay);
+		SystemInfo.deviceUniqueIdentifier = device;
+		Integration.SetDeviceID();
+		Assert.Equal("dev-1", Assert.Single(state.accounts).uid);
+		Assert.Equal(state.accounts[0].token, Auth.currentAuth.loginToken);
+		Auth.currentAuth = null;
 	}
 
 	[Fact]
