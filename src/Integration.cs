@@ -175,7 +175,12 @@ class Integration : MonoBehaviour
         if (Auth.loginData != null)
         {
             BonusSetup.GrantRegistrationBonusIfAvailable();
-            BonusSetup.GrantChainedBonusIfAvailable();
+            // The daily bonus is paid only where the wealth is local (as ApplyBonusOnStartup
+            // does); where the server keeps it, the server hands out its own bonuses.
+            if (PartnerSetup.currentPartnerConfig.localWealth)
+            {
+                BonusSetup.GrantChainedBonusIfAvailable();
+            }
         }
     }
 

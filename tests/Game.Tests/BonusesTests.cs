@@ -87,6 +87,17 @@ public class BonusesTests
 	}
 
 	[Fact]
+	public void AServerWealthPartnerIsOfferedNoLocalDailyBonus()
+	{
+		GameServer server;
+		string url = GameRun.StartServer(out server);
+		string output = GameRun.RunHost("wait 3\nquit\n", "--partner", "Facebook", "--fb-user", "1001", "--server", url, "--prefs", GameRun.TempFile("prefs"));
+		server.Stop();
+		Assert.Contains("Popup shown: BonusPopupRuby", output);
+		Assert.DoesNotContain("DailyBonusPopup", output);
+	}
+
+	[Fact]
 	public void NothingIsShownDuringAMatchAndTheMassGiftOnlyOnceToAllFriends()
 	{
 		OnMap();
