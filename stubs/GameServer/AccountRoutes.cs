@@ -1,6 +1,8 @@
 // Stand-in for the game's server: the account routes. A sign-in finds or creates the account of its
 // login (whose password must then match) or else of its uid (the device, or the partner's user)
-// and hands out its login token; ping hands out and empties what is queued for the player.
+// and hands out its login token; ping hands out and empties what is queued for the player. As they
+// are handed out, a rubies bonus is paid into the account's balance and a LIFE gift adds a life.
+// The operator's console lines queue a bonus or set the statistics level.
 using System;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
@@ -51,8 +53,8 @@ public static partial class Routes
 			Account account = state.AccountOf(call);
 			JsonObject answer = new JsonObject();
 			answer.Add("_t", "PingResponse");
-			answer.Add("bonuses", Hand(account.bonuses));
-			answer.Add("gifts", Hand(account.gifts));
+			answer.Add("bonuses", Hand(state, account, account.bonuses));
+			answer.Add("gifts", Hand(state, account, account.gifts));
 			answer.Add("sl", (long)state.statisticsLevel);
 			return answer.ToString();
 		});
@@ -93,20 +95,56 @@ public static partial class Routes
 			state.accounts.Add(found);
 		}
 		if (found.token == null) found.token = Guid.NewGuid().ToString("N");
+		Console.WriteLine("account " + found.uid + " signs in");
 		JsonObject answer = new JsonObject();
 		answer.Add("_t", "LoginToken");
 		answer.Add("loginToken", found.token);
-		answer.Add("bonuses", Hand(found.bonuses));
+		answer.Add("bonuses", Hand(state, found, found.bonuses));
 		answer.Add("giftAfter", (long)Math.Max(0, (found.giftsAt - DateTime.UtcNow).TotalSeconds));
 		return answer.ToString();
 	}
 
-	/// The queued objects as an array; the queue is emptied.
-	static JSONArray Hand(List<JsonObject> queue)
+	/// The queued objects as an array; the queue is emptied. A rubies bonus is paid into the
+	/// account's balance, and a LIFE gift adds a life up to the most lives.
+	static JSONArray Hand(ServerState state, Account account, List<JsonObject> queue)
 	{
 		JSONArray array = new JSONArray();
-		foreach (JsonObject item in queue) array.Add(item);
+		foreach (JsonObject item in queue)
+		{
+			array.Add(item);
+			AccountWealth wealth = state.WealthOf(account.uid);
+			if (item.GetString("rewardType") == "RUBIES") wealth.balances["RUBIES"] += (int)item.GetLong("amount");
+			if (item.GetString("type") == "LIFE") wealth.balances["LIVES"] = Math.Min(wealth.balances["LIVES"] + 1, ServerState.MaxLives);
+		}
 		queue.Clear();
 		return array;
+	}
+
+	/// An operator's console line: "bonus UID REWARD AMOUNT [ITEM]" queues a bonus for the account's
+	/// next sign-in or ping, "statistics LEVEL" sets the statistics level that ping hands out.
+	/// Returns the line to print.
+	public static string Command(ServerState state, string line)
+	{
+		string[] words = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		int number;
+		if (words.Length >= 4 && words[0] == "bonus" && int.TryParse(words[3], out number))
+		{
+			Account account = AccountOfUid(state, words[1]);
+			if (account == null) return "no account " + words[1];
+			JsonObject bonus = new JsonObject();
+			bonus.Add("_t", "BonusResponse");
+			bonus.Add("bonusType", "ONE_TIME");
+			bonus.Add("rewardType", words[2]);
+			bonus.Add("amount", (long)number);
+			if (words.Length > 4) bonus.Add("name", words[4]);
+			account.bonuses.Add(bonus);
+			return "queued for " + account.uid + ": " + bonus;
+		}
+		if (words.Length == 2 && words[0] == "statistics" && int.TryParse(words[1], out number))
+		{
+			state.statisticsLevel = number;
+			return "statistics level " + number;
+		}
+		return "commands: bonus UID REWARD AMOUNT [ITEM], statistics LEVEL";
 	}
 }

@@ -137,10 +137,20 @@ public class GameServer
 			if (args[i] == "--port") port = int.Parse(args[i + 1]);
 		}
 		GameServer server = new GameServer(port);
-		Routes.AddAll(server, new ServerState());
+		ServerState state = new ServerState();
+		Routes.AddAll(server, state);
 		server.Start();
 		Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + Path);
 		Console.Out.Flush();
+		// The operator's lines, while standard input lasts; with none the server serves on.
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			lock (server.sync)
+			{
+				Console.WriteLine(Routes.Command(state, line));
+			}
+		}
 		System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
 	}
 }

@@ -25,7 +25,11 @@ public partial class ServerState
 	/// The wealth of the request's account (new on first use), its lives refilled up to now.
 	public AccountWealth WealthOf(GameServer.Call call)
 	{
-		string uid = AccountOf(call).uid;
+		return WealthOf(AccountOf(call).uid);
+	}
+
+	public AccountWealth WealthOf(string uid)
+	{
 		AccountWealth found;
 		if (!wealth.TryGetValue(uid, out found))
 		{

@@ -87,6 +87,27 @@ public class BonusesTests
 	}
 
 	[Fact]
+	public void AServerBonusTheOperatorQueuesIsShownAndPaidOnce()
+	{
+		OnMap();
+		GameServer server;
+		ServerState state = new ServerState();
+		ServerSetup.LobbyServerAddress = GameRun.StartServer(out server, state) + GameServer.Path;
+		SignInTests.SignedIn(state);
+		Routes.Command(state, "bonus p STARS 3");
+		Integration.OnAuthorizationSuccessSaveReady();
+		GameRun.Frames(1.5f);
+		Assert.Equal("BonusPopupStars", Shown());
+		HostProgram.Run("click OkButton");
+		GameRun.Frames(21f);
+		Integration.instance.StopCoroutine("PingCoroutine");
+		server.Stop();
+		Assert.Equal("", Shown());
+		Assert.Equal(3, PlayerPrefs.GetInt("boughtStars"));
+		Auth.currentAuth = null;
+	}
+
+	[Fact]
 	public void AServerWealthPartnerIsOfferedNoLocalDailyBonus()
 	{
 		GameServer server;

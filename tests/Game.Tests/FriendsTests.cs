@@ -29,7 +29,7 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void SyncedFriendStandsPastItsLastLevelOnTheMapAndGetsTheMassGift()
+	public void SyncedFriendStandsPastItsLastLevelOnTheMapAndAcceptingTheMassGiftGivesItALife()
 	{
 		GameServer server;
 		ServerState state = new ServerState();
@@ -48,11 +48,17 @@ public class FriendsTests
 		The.progress = null;
 		Auth.currentAuth = null;
 		string a = Host(url, "1001", "1002:Bob", "wait 3\nscene WorldMap\nwait 1\ndump Level3\nclick SendButton\nwait 1\n");
-		string bOutput = Host(url, "1002", "1001:Ann", "wait 3\n");
+		AccountWealth wealth = new AccountWealth();
+		wealth.balances["RUBIES"] = 55;
+		wealth.balances["LIVES"] = 4;
+		wealth.livesFrom = DateTime.UtcNow;
+		state.wealth["1002"] = wealth;
+		string bOutput = Host(url, "1002", "1001:Ann", "wait 3\nclick OkButton\nclick AcceptButton\nwait 45\nsend IntegrationService OpenLifeWindow\ndump LifeAndVipPopup\n");
 		server.Stop();
 		Assert.Contains("[label \"Bob\"]", a.Split(new string[] { "> dump Level3" }, StringSplitOptions.None)[1]);
 		Assert.Contains("Friend:FriendInfo: 1001", bOutput);
 		Assert.Contains("from 1001, type GIFT", bOutput);
+		Assert.Contains("Lives (0, 0) [label \"5/5\"]", bOutput);
 	}
 
 	[Fact]
