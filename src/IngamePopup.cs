@@ -152,7 +152,8 @@ public class IngamePopup : MonoBehaviour
 		{
 			return;
 		}
-		SetLabel(popup.transform, "Text", string.Format(Localization.Get("Reward" + bonus.rewardType), bonus.amount));
+		// The text of the amount's form ("RewardLIFE1" for one life), as GetUnits picks it.
+		SetLabel(popup.transform, "Text", string.Format(LanguageUtils.GetUnits(bonus.amount, "Reward" + bonus.rewardType, "{1}"), bonus.amount));
 		SetClick(popup.transform, "OkButton", popup.Close);
 	}
 
