@@ -87,6 +87,38 @@ public class BonusesTests
 	}
 
 	[Fact]
+	public void AServerBonusTheOperatorQueuesIsShownAndPaidOnce()
+	{
+		OnMap();
+		GameServer server;
+		ServerState state = new ServerState();
+		ServerSetup.LobbyServerAddress = GameRun.StartServer(out server, state) + GameServer.Path;
+		SignInTests.SignedIn(state);
+		Routes.Command(state, "bonus p STARS 3");
+		Integration.OnAuthorizationSuccessSaveReady();
+		GameRun.Frames(1.5f);
+		Assert.Equal("BonusPopupStars", Shown());
+		HostProgram.Run("click OkButton");
+		GameRun.Frames(21f);
+		Integration.instance.StopCoroutine("PingCoroutine");
+		server.Stop();
+		Assert.Equal("", Shown());
+		Assert.Equal(3, PlayerPrefs.GetInt("boughtStars"));
+		Auth.currentAuth = null;
+	}
+
+	[Fact]
+	public void AServerWealthPartnerIsOfferedNoLocalDailyBonus()
+	{
+		GameServer server;
+		string url = GameRun.StartServer(out server);
+		string output = GameRun.RunHost("wait 3\nquit\n", "--partner", "Facebook", "--fb-user", "1001", "--server", url, "--prefs", GameRun.TempFile("prefs"));
+		server.Stop();
+		Assert.Contains("Popup shown: BonusPopupRuby", output);
+		Assert.DoesNotContain("DailyBonusPopup", output);
+	}
+
+	[Fact]
 	public void NothingIsShownDuringAMatchAndTheMassGiftOnlyOnceToAllFriends()
 	{
 		OnMap();

@@ -22,13 +22,14 @@ public class FriendsTests
 		return string.Join(",", uids);
 	}
 
-	static string Host(string url, string device, string script)
+	/// A Facebook player of the host process, with one Facebook friend.
+	static string Host(string url, string user, string friend, string script)
 	{
-		return GameRun.RunHost(script, "--partner", "Cheats", "--server", url, "--prefs", GameRun.TempFile("prefs"), "--device", device);
+		return GameRun.RunHost(script, "--partner", "Facebook", "--server", url, "--prefs", GameRun.TempFile("prefs"), "--device", user, "--fb-user", user, "--fb-friends", friend);
 	}
 
 	[Fact]
-	public void SyncedFriendStandsPastItsLastLevelOnTheMapAndGetsTheMassGift()
+	public void SyncedFriendStandsPastItsLastLevelOnTheMapAndAcceptingTheMassGiftGivesItALife()
 	{
 		GameServer server;
 		ServerState state = new ServerState();
@@ -36,8 +37,8 @@ public class FriendsTests
 		The.progress = null;
 		SignInTests.Boot(url);
 		Account b = new Account();
-		b.uid = "devB";
-		b.partner = "deviceAuth";
+		b.uid = "1002";
+		b.partner = "fba";
 		b.token = "tokB";
 		state.accounts.Add(b);
 		Auth.currentAuth = new AuthData("tokB");
@@ -46,12 +47,18 @@ public class FriendsTests
 		GameRun.Frames(0.5f);
 		The.progress = null;
 		Auth.currentAuth = null;
-		string a = Host(url, "devA", "wait 3\nsend IntegrationService SyncFriends [{\"uid\":\"devB\",\"name\":\"Bob\"}]\nwait 1\nscene WorldMap\nwait 1\ndump Level3\nclick SendButton\nwait 1\n");
-		string bOutput = Host(url, "devB", "wait 3\n");
+		string a = Host(url, "1001", "1002:Bob", "wait 3\nscene WorldMap\nwait 1\ndump Level3\nclick SendButton\nwait 1\n");
+		AccountWealth wealth = new AccountWealth();
+		wealth.balances["RUBIES"] = 55;
+		wealth.balances["LIVES"] = 4;
+		wealth.livesFrom = DateTime.UtcNow;
+		state.wealth["1002"] = wealth;
+		string bOutput = Host(url, "1002", "1001:Ann", "wait 3\nclick OkButton\nclick AcceptButton\nwait 45\nsend IntegrationService OpenLifeWindow\ndump LifeAndVipPopup\n");
 		server.Stop();
 		Assert.Contains("[label \"Bob\"]", a.Split(new string[] { "> dump Level3" }, StringSplitOptions.None)[1]);
-		Assert.Contains("Friend:FriendInfo: devA", bOutput);
-		Assert.Contains("from devA, type GIFT", bOutput);
+		Assert.Contains("Friend:FriendInfo: 1001", bOutput);
+		Assert.Contains("from 1001, type GIFT", bOutput);
+		Assert.Contains("Lives (0, 0) [label \"5/5\"]", bOutput);
 	}
 
 	[Fact]
