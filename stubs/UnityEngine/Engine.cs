@@ -42,19 +42,6 @@ namespace UnityEngine
 			return list;
 		}
 
-		/// Clears everything, prefabs and kept objects too (tests start from a clean engine with it).
-		public static void Reset()
-		{
-			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
-			objects.Clear();
-			toDestroy.Clear();
-			pendingLevel = null;
-			quitRequested = false;
-			loading = 0;
-			Time.Reset();
-			Input.Reset();
-		}
-
 		/// Loads a scene now: drops what was not kept, builds the new one, then wakes it.
 		public static void LoadScene(string name)
 		{
@@ -81,18 +68,6 @@ namespace UnityEngine
 		}
 
 		internal static void RequestLevel(string name) { pendingLevel = name; }
-
-		/// Builds objects without waking them, as a scene file is read; they wake when it ends.
-		public static void BeginLoading() { loading++; }
-
-		public static void EndLoading()
-		{
-			loading--;
-			if (loading == 0)
-			{
-				foreach (GameObject go in objects.ToArray()) WakeUp(go);
-			}
-		}
 
 		static void WakeUp(GameObject go)
 		{
@@ -508,10 +483,6 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction {}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction {}
 
 	public sealed class Coroutine : YieldInstruction
 	{

@@ -24,13 +24,6 @@ namespace UnityEngine
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 		}
-
-		internal static void Reset()
-		{
-			time = 0;
-			deltaTime = 0;
-			timeScale = 1f;
-		}
 	}
 
 	public enum KeyCode
@@ -60,16 +53,6 @@ namespace UnityEngine
 
 		/// Presses the button at the pointer on the next frame and releases it on the one after.
 		public static void QueueTap() { tapState = 1; }
-
-		internal static void Reset()
-		{
-			held.Clear();
-			down.Clear();
-			up.Clear();
-			queued.Clear();
-			releaseNext.Clear();
-			tapState = 0;
-		}
 
 		internal static void BeginFrame()
 		{
