@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
 
 		internal static void Advance(float dt)
 		{
@@ -28,11 +27,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		KeypadPlus, KeypadMinus, UpArrow, DownArrow, LeftArrow, RightArrow,
-		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		KeypadPlus, KeypadMinus, F2, F4, F5, F6, F11,
 		LeftShift, RightShift, LeftControl, RightControl, LeftAlt, RightAlt, Mouse0
 	}
 
@@ -92,13 +87,11 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetMouseButton(int button) { return button == 0 && held.Contains(KeyCode.Mouse0); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down.Contains(KeyCode.Mouse0); }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && up.Contains(KeyCode.Mouse0); }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, WebGLPlayer }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -230,12 +223,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void DeleteAll()
-		{
-			Values().Clear();
-			Save();
-		}
-
 		public static void Save()
 		{
 			if (file == null) return;
@@ -263,9 +250,7 @@ namespace UnityEngine
 		public static void Log(object message) { Write(LogType.Log, message); }
 		public static void Log(object message, Object context) { Write(LogType.Log, message); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception e) { Write(LogType.Exception, e); }
 	}
 
@@ -275,7 +260,6 @@ namespace UnityEngine
 		public static string deviceUniqueIdentifier = Environment.MachineName;
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static string deviceModel { get { return "PC"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 	}
 
 	public static class Screen
