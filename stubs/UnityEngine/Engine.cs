@@ -10,7 +10,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		static readonly List<GameObject> objects = new List<GameObject>();
-		static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> toDestroy = new List<Object>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static int loading;
 		static string pendingLevel;
@@ -277,12 +277,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static IEnumerator InvokeLater(MonoBehaviour target, string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Call(target, methodName, null);
-		}
-
 		internal static Transform TransformOf(Object o)
 		{
 			GameObject go = o as GameObject;
@@ -305,21 +299,17 @@ namespace UnityEngine
 			return list;
 		}
 
-		internal static void Destroy(Object obj, float delay)
+		internal static void Destroy(Object obj)
 		{
-			if (ReferenceEquals(obj, null)) return;
-			toDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+			if (!ReferenceEquals(obj, null)) toDestroy.Add(obj);
 		}
 
 		static void ProcessDestroys()
 		{
-			foreach (KeyValuePair<Object, float> pair in toDestroy.ToArray())
+			foreach (Object obj in toDestroy.ToArray())
 			{
-				if (pair.Value <= Time.time)
-				{
-					toDestroy.Remove(pair);
-					DestroyNow(pair.Key);
-				}
+				toDestroy.Remove(obj);
+				DestroyNow(obj);
 			}
 		}
 
@@ -487,7 +477,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal readonly IEnumerator routine;
 		internal readonly string methodName;
 		internal bool done;
 		float resumeAt;
@@ -496,7 +485,6 @@ namespace UnityEngine
 
 		internal Coroutine(IEnumerator routine, string methodName)
 		{
-			this.routine = routine;
 			this.methodName = methodName;
 			stack.Push(routine);
 		}

@@ -36,11 +36,6 @@ namespace UnityEngine
 		public override int GetHashCode() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public static Object Instantiate(Object original)
-		{
-			return Engine.Clone(original, null);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			Object clone = Engine.Clone(original, null);
@@ -58,10 +53,8 @@ namespace UnityEngine
 			return (T)Engine.Clone(original, null);
 		}
 
-		public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
-		public static void Destroy(Object obj, float delay) { Engine.Destroy(obj, delay); }
+		public static void Destroy(Object obj) { Engine.Destroy(obj); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object obj)
 		{
@@ -113,11 +106,6 @@ namespace UnityEngine
 			Engine.Register(this);
 		}
 
-		public GameObject(string name, params Type[] types) : this(name)
-		{
-			foreach (Type type in types) AddComponent(type);
-		}
-
 		public Transform transform { get { return transformValue; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
@@ -165,15 +153,6 @@ namespace UnityEngine
 			return GetComponent(typeof(T)) as T;
 		}
 
-		public Component GetComponent(string typeName)
-		{
-			foreach (Component c in components)
-			{
-				if (c.GetType().Name == typeName && !c.destroyed) return c;
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>() where T : class
 		{
 			List<T> list = new List<T>();
@@ -211,13 +190,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> list = new List<Component>();
-			CollectInChildren(type, includeInactive, list);
-			return list.ToArray();
-		}
-
 		void CollectInChildren<T>(Type type, bool includeInactive, List<T> list) where T : class
 		{
 			if (!includeInactive && !activeInHierarchy) return;
@@ -233,7 +205,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -245,15 +216,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-			}
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transformValue.children.ToArray())
-			{
-				if (child.gameObject.activeSelf) child.gameObject.BroadcastMessage(methodName, value, options);
 			}
 		}
 
@@ -282,22 +244,14 @@ namespace UnityEngine
 		public GameObject gameObject { get { return gameObjectValue; } }
 		public Transform transform { get { return gameObjectValue.transformValue; } }
 		public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
-		public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
 
-		public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
 		public T GetComponent<T>() where T : class { return gameObjectValue.GetComponent<T>(); }
-		public T[] GetComponents<T>() where T : class { return gameObjectValue.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return gameObjectValue.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return gameObjectValue.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string methodName) { gameObjectValue.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObjectValue.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectValue.SendMessage(methodName, value, options); }
 
 		public Rigidbody2D rigidbody2D { get { return gameObjectValue.rigidbody2D; } }
 		public Collider2D collider2D { get { return gameObjectValue.collider2D; } }
-		public Renderer renderer { get { return gameObjectValue.renderer; } }
-		public ParticleSystem particleSystem { get { return gameObjectValue.particleSystem; } }
 	}
 
 	public class Behaviour : Component
@@ -314,8 +268,6 @@ namespace UnityEngine
 				Engine.EnabledChanged(this);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return enabledValue && gameObjectValue.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -348,30 +300,10 @@ namespace UnityEngine
 			}
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines)
-			{
-				if (c.routine == routine) c.done = true;
-			}
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) routine.done = true;
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines) c.done = true;
 		}
-
-		public void Invoke(string methodName, float time)
-		{
-			StartCoroutine(Engine.InvokeLater(this, methodName, time));
-		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -389,8 +321,6 @@ namespace UnityEngine
 			get { return parentValue; }
 			set { SetParent(value, true); }
 		}
-
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
@@ -410,8 +340,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return parentValue == null ? this : parentValue.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		public Transform Find(string path)
 		{
@@ -428,8 +356,6 @@ namespace UnityEngine
 			}
 			return current;
 		}
-
-		public Transform FindChild(string name) { return Find(name); }
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -456,15 +382,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			return position + rotation * Vector3.Scale(lossyScale, point);
@@ -476,9 +393,6 @@ namespace UnityEngine
 			Vector3 scale = lossyScale;
 			return new Vector3(scale.x == 0 ? 0 : local.x / scale.x, scale.y == 0 ? 0 : local.y / scale.y, scale.z == 0 ? 0 : local.z / scale.z);
 		}
-
-		public void Translate(Vector3 delta) { position = position + delta; }
-		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -487,19 +401,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
-		public Type type;
-		public RequireComponent(Type type) { this.type = type; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute {}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HideInInspector : Attribute {}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public class AddComponentMenu : Attribute
-	{
-		public AddComponentMenu(string menuName) {}
+		public RequireComponent(Type type) {}
 	}
 }
