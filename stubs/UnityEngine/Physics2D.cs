@@ -7,42 +7,15 @@ namespace UnityEngine
 {
 	public enum ForceMode2D { Force, Impulse }
 
-	public enum CollisionDetectionMode2D { Discrete, Continuous }
+	public enum CollisionDetectionMode2D { Continuous }
 
 	public struct LayerMask
 	{
 		// Unity's built-in layers, then the game's own layers from 8 on.
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
-			"Bullet", "Candy", "Ceil", "Collector", "Drop", null, null, null, null, null, null, null, null, null, null, null,
-			null, null, null, null, null, null, null, null };
-		int mask;
-
-		public int value { get { return mask; } set { mask = value; } }
-
-		public static implicit operator int(LayerMask m) { return m.mask; }
-		public static implicit operator LayerMask(int value) { LayerMask m = new LayerMask(); m.mask = value; return m; }
+			"Bullet", "Candy", "Ceil", "Collector", "Drop" };
 
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < 32 && names[layer] != null ? names[layer] : "";
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (string n in layerNames) m |= NameToLayer(n) >= 0 ? 1 << NameToLayer(n) : 0;
-			return m;
-		}
-
-		/// Names a layer, as the project's tag manager does; the host calls it.
-		public static void AddLayer(string layerName, int index)
-		{
-			int old = NameToLayer(layerName);
-			if (old >= 0) names[old] = null;
-			names[index] = layerName;
-		}
 	}
 
 	public class Rigidbody2D : Component
@@ -55,9 +28,9 @@ namespace UnityEngine
 		public bool isKinematic;
 		public CollisionDetectionMode2D collisionDetectionMode;
 
-		internal Vector2 force, stepVelocity, moveTarget;
+		internal Vector2 force, stepVelocity;
 		internal float stepSpin, turnTarget;
-		internal bool moving, turning, touched;
+		internal bool turning, touched;
 
 		public Vector2 position { get { return transform.position; } set { Shift(value - position); } }
 		public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
@@ -68,21 +41,18 @@ namespace UnityEngine
 			else this.force += force;
 		}
 
-		/// A kinematic body gets there over the next step, sweeping what it meets on the way.
-		public void MovePosition(Vector2 target) { moving = true; moveTarget = target; }
+		/// A kinematic body turns there over the next step, sweeping what it meets on the way.
 		public void MoveRotation(float angle) { turning = true; turnTarget = angle; }
 
 		internal float Mass { get { return Math.Max(mass, 0.0001f); } }
 
 		internal void Shift(Vector2 delta) { transform.position = transform.position + new Vector3(delta.x, delta.y, 0); }
 
-		/// This step's motion. A dynamic body asked to move is simply put there.
+		/// This step's motion. A dynamic body asked to turn is simply put there.
 		internal void Prepare(float dt)
 		{
 			stepVelocity = velocity;
 			stepSpin = angularVelocity;
-			if (moving && isKinematic) stepVelocity = (moveTarget - position) / dt;
-			else if (moving) position = moveTarget;
 			float turn = ((turnTarget - rotation) % 360 + 540) % 360 - 180;
 			if (turning && isKinematic) stepSpin = turn / dt;
 			else if (turning) rotation = turnTarget;
@@ -110,11 +80,10 @@ namespace UnityEngine
 
 		internal void Finish()
 		{
-			if (isKinematic && moving) position = moveTarget;
 			if (isKinematic && turning) rotation = turnTarget;
 			// A body lying on something with hardly any speed comes to rest, as a sleeping one does.
 			if (!isKinematic && touched && velocity.sqrMagnitude < 1e-4f) velocity = Vector2.zero;
-			moving = turning = touched = false;
+			turning = touched = false;
 			force = Vector2.zero;
 		}
 	}
@@ -188,15 +157,10 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		readonly Collider2D other;
-		readonly Vector2 relative;
 
-		internal Collision2D(Collider2D other, Vector2 relative) { this.other = other; this.relative = relative; }
+		internal Collision2D(Collider2D other) { this.other = other; }
 
 		public Collider2D collider { get { return other; } }
-		public GameObject gameObject { get { return other.gameObject; } }
-		public Transform transform { get { return other.transform; } }
-		public Rigidbody2D rigidbody { get { return other.attachedRigidbody; } }
-		public Vector2 relativeVelocity { get { return relative; } }
 	}
 
 	public struct RaycastHit2D
@@ -207,10 +171,6 @@ namespace UnityEngine
 
 		/// For a ray the centroid is the hit point.
 		public Vector2 centroid { get { return point; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-
-		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public static class Physics2D
@@ -233,10 +193,9 @@ namespace UnityEngine
 		class Pair
 		{
 			public Collider2D a, b;
-			public Vector2 relative;
 			public bool trigger;
 
-			public Pair(Collider2D a, Collider2D b, Vector2 relative, bool trigger) { this.a = a; this.b = b; this.relative = relative; this.trigger = trigger; }
+			public Pair(Collider2D a, Collider2D b, bool trigger) { this.a = a; this.b = b; this.trigger = trigger; }
 		}
 
 		/// The layer collision matrix (everything collides until the host says otherwise).
@@ -448,7 +407,7 @@ namespace UnityEngine
 							Vector2 relative = a.velocity - (b != null ? b.PointVelocity(shapes[i].c - n * shapes[i].r) : Vector2.zero);
 							if (!met.ContainsKey(key))
 							{
-								met[key] = new Pair(colliders[i], colliders[j], relative, trigger);
+								met[key] = new Pair(colliders[i], colliders[j], trigger);
 								order.Add(met[key]);
 							}
 							if (trigger) continue;
@@ -480,8 +439,8 @@ namespace UnityEngine
 				}
 				else
 				{
-					Notify(pair.a, "OnCollisionEnter2D", new Collision2D(pair.b, pair.relative));
-					Notify(pair.b, "OnCollisionEnter2D", new Collision2D(pair.a, -pair.relative));
+					Notify(pair.a, "OnCollisionEnter2D", new Collision2D(pair.b));
+					Notify(pair.b, "OnCollisionEnter2D", new Collision2D(pair.a));
 				}
 			}
 		}
