@@ -241,11 +241,11 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// Calls a message method by name, as Unity does; false when there is none.
-		internal static bool Call(Component target, string name, object arg)
+		/// Calls a message method by name, as Unity does.
+		internal static void Call(Component target, string name, object arg)
 		{
 			MethodInfo method = FindMethod(target.GetType(), name);
-			if (method == null) return false;
+			if (method == null) return;
 			try
 			{
 				object[] args = method.GetParameters().Length == 0 ? null : new object[] { arg };
@@ -261,7 +261,6 @@ namespace UnityEngine
 			{
 				Debug.LogException(e);
 			}
-			return true;
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)

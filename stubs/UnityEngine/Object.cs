@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver }
 
 	public class Object
 	{
@@ -203,25 +203,16 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			bool received = false;
 			foreach (Component c in components.ToArray())
 			{
-				if (c is MonoBehaviour && !c.destroyed && Engine.Call(c, methodName, value)) received = true;
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
+				if (c is MonoBehaviour && !c.destroyed) Engine.Call(c, methodName, value);
 			}
 		}
 
 		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public static GameObject Find(string name)
