@@ -32,34 +32,18 @@ namespace UnityEngine
 	public class GUISkin : Object
 	{
 		public GUIStyle label = GUIStyle.Named("label");
-		public GUIStyle button = GUIStyle.Named("button");
-		public GUIStyle box = GUIStyle.Named("box");
-		public GUIStyle textField = GUIStyle.Named("textfield");
-		public GUIStyle toggle = GUIStyle.Named("toggle");
 	}
 
 	public class GUIContent
 	{
 		public string text = "";
 		public Texture image;
-		public string tooltip = "";
 
-		public GUIContent() {}
 		public GUIContent(string text) { this.text = text; }
 		public GUIContent(Texture image) { this.image = image; }
 	}
 
-	public sealed class GUILayoutOption
-	{
-		internal readonly string type;
-		internal readonly float value;
-
-		internal GUILayoutOption(string type, float value)
-		{
-			this.type = type;
-			this.value = value;
-		}
-	}
+	public sealed class GUILayoutOption {}
 
 	/// One control drawn in an OnGUI pass, as the host sees it.
 	public class GuiControl
@@ -296,9 +280,6 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
-
 		public static void BeginHorizontal(params GUILayoutOption[] options) { GUI.Push("Horizontal"); }
 		public static void EndHorizontal() { GUI.Pop("Horizontal"); }
 		public static void BeginVertical(params GUILayoutOption[] options) { GUI.Push("Vertical"); }
@@ -313,7 +294,6 @@ namespace UnityEngine
 		public static void EndScrollView() { GUI.Pop("LayoutScrollView"); }
 
 		public static void FlexibleSpace() {}
-		public static void Space(float pixels) {}
 
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.DoLabel(new Rect(), text); }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.DoLabel(new Rect(), text); }

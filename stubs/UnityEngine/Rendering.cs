@@ -63,8 +63,6 @@ namespace UnityEngine
 			pixels = new Color[width * height];
 		}
 
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			Color[] result = new Color[blockWidth * blockHeight];
@@ -79,8 +77,6 @@ namespace UnityEngine
 		}
 
 		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
-		public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-		public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
 		public void Apply() {}
 	}
 
@@ -150,8 +146,6 @@ namespace UnityEngine
 		public string text = "";
 		public Font font;
 		public float characterSize = 1;
-		public Color color = Color.white;
-		public int sortingOrder;
 	}
 
 	public class ParticleSystem : Component
@@ -160,7 +154,6 @@ namespace UnityEngine
 		public int emitted;
 
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 		public void Emit(int count) { emitted += count; }
 	}
 
@@ -168,12 +161,8 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public float volume = 1;
 		public AudioClip lastPlayed;
 
-		public void Play() { lastPlayed = clip; }
-		public void PlayOneShot(AudioClip clip) { lastPlayed = clip; }
 		public void PlayOneShot(AudioClip clip, float volume) { lastPlayed = clip; }
 	}
 
@@ -225,8 +214,6 @@ namespace UnityEngine
 		readonly byte[] data;
 
 		public TextAsset(byte[] data) { this.data = data; }
-		public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text); }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
-		public byte[] bytes { get { return data; } }
 	}
 }

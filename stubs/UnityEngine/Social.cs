@@ -12,22 +12,14 @@ namespace UnityEngine.SocialPlatforms
 		void Authenticate(Action<bool> callback);
 		bool authenticated { get; }
 		string id { get; }
-		string userName { get; }
 	}
 
 	public interface IScore
 	{
-		string leaderboardID { get; }
 		long value { get; }
-		string userID { get; }
 	}
 
-	public interface IAchievement
-	{
-		string id { get; }
-		double percentCompleted { get; }
-		bool completed { get; }
-	}
+	public interface IAchievement {}
 
 	public interface ILeaderboard
 	{
@@ -48,7 +40,6 @@ namespace UnityEngine.SocialPlatforms
 
 		public bool authenticated { get { return signedIn; } }
 		public string id { get { return signedIn ? Social.localUserId : "0"; } }
-		public string userName { get { return id; } }
 	}
 
 	internal class Score : IScore
@@ -60,9 +51,7 @@ namespace UnityEngine.SocialPlatforms
 
 	internal class Achievement : IAchievement
 	{
-		public string id { get; set; }
 		public double percentCompleted { get; set; }
-		public bool completed { get { return percentCompleted >= 100.0; } }
 	}
 
 	internal class Leaderboard : ILeaderboard
@@ -154,7 +143,6 @@ namespace UnityEngine
 			if (!achievements.TryGetValue(achievementID, out entry))
 			{
 				entry = new Achievement();
-				entry.id = achievementID;
 				achievements[achievementID] = entry;
 			}
 			entry.percentCompleted = Math.Max(entry.percentCompleted, progress);
