@@ -29,12 +29,6 @@ public static class Localization
 		}
 	}
 
-	public static bool Exists(string key)
-	{
-		Load();
-		return key != null && strings.ContainsKey(key);
-	}
-
 	public static string Get(string key)
 	{
 		Load();
