@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity: a plain local sign-in. The user and the friends come from
-// settings a host sets (testUserId, testUserName, testLocale, testGender, testFriends); the Graph API
+// settings a host sets (testUserId, testUserName, testLocale, testFriends); the Graph API
 // answers the profile, friends and scores queries from them; scores posted are kept per user;
-// app requests and feed posts are only recorded. Callbacks are called at once.
+// app requests are only counted and feed posts only recorded. Callbacks are called at once.
 using System;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
@@ -37,12 +37,11 @@ public static class FB
 	public static string testUserId;
 	public static string testUserName = "Player";
 	public static string testLocale = "en_US";
-	public static string testGender = "male";
 	public static List<KeyValuePair<string, string>> testFriends = new List<KeyValuePair<string, string>>();
 
-	// State kept by the stand-in: scores per user id, and what AppRequest and Feed were given.
+	// State kept by the stand-in: scores per user id, the app requests sent, and what Feed was given.
 	public static Dictionary<string, long> scores = new Dictionary<string, long>();
-	public static List<Dictionary<string, string>> requests = new List<Dictionary<string, string>>();
+	static int requestsSent;
 	public static List<Dictionary<string, string>> feeds = new List<Dictionary<string, string>>();
 
 	public static string AppId = "app";
@@ -92,7 +91,7 @@ public static class FB
 		if (path.Length == 1 && method == HttpMethod.GET && node == UserId)
 		{
 			JsonObject me = Person(UserId, false);
-			me.Add("gender", testGender);
+			me.Add("gender", "male");
 			me.Add("locale", testLocale);
 			Answer(callback, me.ToString(), null);
 		}
@@ -153,21 +152,18 @@ public static class FB
 			return;
 		}
 		// Without explicit receivers the request goes to every friend, as if all were picked.
-		List<string> receivers = new List<string>();
+		JSONArray ids = new JSONArray();
 		if (to != null)
 		{
-			receivers.AddRange(to);
+			foreach (string id in to) ids.Add(id);
 		}
 		else
 		{
-			foreach (KeyValuePair<string, string> friend in testFriends) receivers.Add(friend.Key);
+			foreach (KeyValuePair<string, string> friend in testFriends) ids.Add(friend.Key);
 		}
-		Dictionary<string, string> request = Record(requests, "message", message, "to", string.Join(",", receivers.ToArray()), "data", data, "title", title);
-		request["request"] = requests.Count.ToString();
-		JSONArray ids = new JSONArray();
-		foreach (string id in receivers) ids.Add(id);
+		requestsSent++;
 		JsonObject answer = new JsonObject();
-		answer.Add("request", request["request"]);
+		answer.Add("request", requestsSent.ToString());
 		answer.Add("to", ids);
 		Answer(callback, answer.ToString(), null);
 	}
@@ -192,12 +188,11 @@ public static class FB
 		return person;
 	}
 
-	static Dictionary<string, string> Record(List<Dictionary<string, string>> list, params string[] keysAndValues)
+	static void Record(List<Dictionary<string, string>> list, params string[] keysAndValues)
 	{
 		Dictionary<string, string> entry = new Dictionary<string, string>();
 		for (int i = 0; i < keysAndValues.Length; i += 2) entry[keysAndValues[i]] = keysAndValues[i + 1];
 		list.Add(entry);
-		return entry;
 	}
 
 	static void Fail(FacebookDelegate callback, string message)
