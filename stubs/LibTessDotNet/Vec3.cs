@@ -1,8 +1,5 @@
 // Stand-in for LibTessDotNet's vector type, which the game's copy of its types names.
 namespace LibTessDotNet
 {
-	public struct Vec3
-	{
-		public float X, Y, Z;
-	}
+	public struct Vec3 {}
 }
