@@ -166,8 +166,8 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point, normal;
-		public float distance, fraction;
+		public Vector2 point;
+		public float distance;
 
 		/// For a ray the centroid is the hit point.
 		public Vector2 centroid { get { return point; } }
@@ -227,13 +227,10 @@ namespace UnityEngine
 			foreach (Collider2D c in Live(layerMask))
 			{
 				float t;
-				Vector2 n;
-				if (!Cast(c.GetShape(), origin, dir, out t, out n) || t > distance || (best.collider != null && t >= best.distance)) continue;
+				if (!Cast(c.GetShape(), origin, dir, out t) || t > distance || (best.collider != null && t >= best.distance)) continue;
 				best.collider = c;
 				best.distance = t;
-				best.normal = n;
 				best.point = origin + dir * t;
-				best.fraction = distance > 0 && !float.IsInfinity(distance) ? t / distance : 0;
 			}
 			return best;
 		}
@@ -261,10 +258,9 @@ namespace UnityEngine
 			return best;
 		}
 
-		static bool Cast(Shape s, Vector2 o, Vector2 dir, out float t, out Vector2 n)
+		static bool Cast(Shape s, Vector2 o, Vector2 dir, out float t)
 		{
 			t = 0;
-			n = -dir;
 			if (s.Contains(o)) return true;
 			if (s.r > 0)
 			{
@@ -273,7 +269,6 @@ namespace UnityEngine
 				float disc = b * b - (m.sqrMagnitude - s.r * s.r);
 				if (disc < 0) return false;
 				t = -b - Mathf.Sqrt(disc);
-				n = (o + dir * t - s.c) / s.r;
 				return t >= 0;
 			}
 			// A box: the ray's entry into both slabs.
@@ -287,11 +282,7 @@ namespace UnityEngine
 				if (Math.Abs(ld) < 1e-9f && Math.Abs(lo) > h) return false;
 				if (Math.Abs(ld) < 1e-9f) continue;
 				float t1 = (-h * Math.Sign(ld) - lo) / ld;
-				if (t1 > t)
-				{
-					t = t1;
-					n = ld > 0 ? -axis : axis;
-				}
+				if (t1 > t) t = t1;
 				exit = Math.Min(exit, (h * Math.Sign(ld) - lo) / ld);
 				if (t > exit) return false;
 			}
