@@ -10,7 +10,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		static readonly List<GameObject> objects = new List<GameObject>();
-		static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> toDestroy = new List<Object>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static int loading;
 		static string pendingLevel;
@@ -42,19 +42,6 @@ namespace UnityEngine
 			return list;
 		}
 
-		/// Clears everything, prefabs and kept objects too (tests start from a clean engine with it).
-		public static void Reset()
-		{
-			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
-			objects.Clear();
-			toDestroy.Clear();
-			pendingLevel = null;
-			quitRequested = false;
-			loading = 0;
-			Time.Reset();
-			Input.Reset();
-		}
-
 		/// Loads a scene now: drops what was not kept, builds the new one, then wakes it.
 		public static void LoadScene(string name)
 		{
@@ -81,18 +68,6 @@ namespace UnityEngine
 		}
 
 		internal static void RequestLevel(string name) { pendingLevel = name; }
-
-		/// Builds objects without waking them, as a scene file is read; they wake when it ends.
-		public static void BeginLoading() { loading++; }
-
-		public static void EndLoading()
-		{
-			loading--;
-			if (loading == 0)
-			{
-				foreach (GameObject go in objects.ToArray()) WakeUp(go);
-			}
-		}
 
 		static void WakeUp(GameObject go)
 		{
@@ -266,11 +241,11 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// Calls a message method by name, as Unity does; false when there is none.
-		internal static bool Call(Component target, string name, object arg)
+		/// Calls a message method by name, as Unity does.
+		internal static void Call(Component target, string name, object arg)
 		{
 			MethodInfo method = FindMethod(target.GetType(), name);
-			if (method == null) return false;
+			if (method == null) return;
 			try
 			{
 				object[] args = method.GetParameters().Length == 0 ? null : new object[] { arg };
@@ -286,7 +261,6 @@ namespace UnityEngine
 			{
 				Debug.LogException(e);
 			}
-			return true;
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
@@ -300,12 +274,6 @@ namespace UnityEngine
 			owner.coroutines.Add(c);
 			c.Advance();
 			return c;
-		}
-
-		internal static IEnumerator InvokeLater(MonoBehaviour target, string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Call(target, methodName, null);
 		}
 
 		internal static Transform TransformOf(Object o)
@@ -330,21 +298,17 @@ namespace UnityEngine
 			return list;
 		}
 
-		internal static void Destroy(Object obj, float delay)
+		internal static void Destroy(Object obj)
 		{
-			if (ReferenceEquals(obj, null)) return;
-			toDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+			if (!ReferenceEquals(obj, null)) toDestroy.Add(obj);
 		}
 
 		static void ProcessDestroys()
 		{
-			foreach (KeyValuePair<Object, float> pair in toDestroy.ToArray())
+			foreach (Object obj in toDestroy.ToArray())
 			{
-				if (pair.Value <= Time.time)
-				{
-					toDestroy.Remove(pair);
-					DestroyNow(pair.Key);
-				}
+				toDestroy.Remove(obj);
+				DestroyNow(obj);
 			}
 		}
 
@@ -509,14 +473,9 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction {}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction {}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal readonly IEnumerator routine;
 		internal readonly string methodName;
 		internal bool done;
 		float resumeAt;
@@ -525,7 +484,6 @@ namespace UnityEngine
 
 		internal Coroutine(IEnumerator routine, string methodName)
 		{
-			this.routine = routine;
 			this.methodName = methodName;
 			stack.Push(routine);
 		}
