@@ -54,16 +54,6 @@ public class AllLevels : MonoBehaviour
 
             if (!campaignConfig.Levels.Contains(level))
             {
-                // Levels whose objects were destroyed (the engine was reset) leave the list, so
-                // their reloaded copies take their places.
-                for (int i = campaignConfig.Levels.Count - 1; i >= 0; i--)
-                {
-                    if (campaignConfig.Levels[i] == null)
-                    {
-                        campaignConfig.Levels.RemoveAt(i);
-                    }
-                }
-
                 level.Index = index;
                 level.CheckAndFix();
                 level.NormalizeName();

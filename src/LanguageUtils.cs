@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Language choice and localized counts. Unit words come from the localization: the key itself
-/// holds the plural ("Moves" = "moves"), key + "1" the singular ("Moves1" = "move") and, in
-/// Russian, key + "2" the form for 2-4; a missing form falls back to the key itself.
+/// holds the plural ("Moves" = "moves") and key + "1" the singular ("Moves1" = "move"); a missing
+/// form falls back to the key itself.
 /// </summary>
 public static class LanguageUtils
 {
@@ -91,20 +91,7 @@ public static class LanguageUtils
 
 	static string GetPluralSuffix(int count)
 	{
-		int n = Math.Abs(count);
-		if (Localization.language == Language.Russian.ToString())
-		{
-			if (n % 10 == 1 && n % 100 != 11)
-			{
-				return "1";
-			}
-			if (n % 10 >= 2 && n % 10 <= 4 && (n % 100 < 12 || n % 100 > 14))
-			{
-				return "2";
-			}
-			return string.Empty;
-		}
-		return n == 1 ? "1" : string.Empty;
+		return Math.Abs(count) == 1 ? "1" : string.Empty;
 	}
 
 	/// <summary>

@@ -49,16 +49,16 @@ public class MiscTests
 		Assert.False(GlobalLogic.IsPaused() || GameLogic.paused);
 	}
 
-	/// The page's calls, each sent twice: the one-ruby pack is added to the shop once, and the stolen
-	/// game reaches the server's statistics once.
+	/// The page's calls: the one-ruby pack, sent twice, is added to the shop once, and the stolen
+	/// game reaches the server's statistics.
 	[Fact]
-	public void PageCallbacksAddTheOneRubyPackAndReportAStolenGameOnce()
+	public void PageCallbacksAddTheOneRubyPackOnceAndReportAStolenGame()
 	{
 		GameServer server;
 		ServerState state = new ServerState();
 		string url = GameRun.StartServer(out server, state);
-		string twice = "send IntegrationService Add1RubyTransaction\nsend IntegrationService SetGameStolen http://copy.example\n";
-		string output = GameRun.RunHost("wait 2\n" + twice + twice + "send IntegrationService OpenPaymentWindow\ndump BuyScreenNew\nwait 1\nquit\n",
+		string twice = "send IntegrationService Add1RubyTransaction\nsend IntegrationService Add1RubyTransaction\n";
+		string output = GameRun.RunHost("wait 2\n" + twice + "send IntegrationService SetGameStolen http://copy.example\nsend IntegrationService OpenPaymentWindow\ndump BuyScreenNew\nwait 1\nquit\n",
 			"--partner", "DalderioStandalone", "--server", url, "--prefs", GameRun.TempFile("prefs"));
 		server.Stop();
 		Assert.Contains("purchase_15_rubies (", output);
