@@ -19,9 +19,6 @@ public class CampaignMapUnity : MonoBehaviour
     /// </summary>
     public GameObject FinalDot;
 
-    /// <summary>
-    /// One dot of the path between two level buttons.
-    /// </summary>
     public GameObject dotPrefab;
 
     public Sprite LevelMapDone;
@@ -35,9 +32,6 @@ public class CampaignMapUnity : MonoBehaviour
     public Sprite RedMapDot;
     public Sprite BlueMapDot;
 
-    /// <summary>
-    /// Stars earned on a level, from none to three.
-    /// </summary>
     public Sprite StarMap0;
     public Sprite StarMap1;
     public Sprite StarMap2;

@@ -20,9 +20,6 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public const float RowHeight = 0.8660254f;
 
-    /// <summary>
-    /// Distance between two points of the aim line.
-    /// </summary>
     const float AimStep = 0.5f;
 
     /// <summary>
@@ -77,9 +74,6 @@ public class GameLogic : MonoBehaviour
 
     internal int score;
 
-    /// <summary>
-    /// Seconds played in this match.
-    /// </summary>
     internal float passedTime;
 
     /// <summary>
