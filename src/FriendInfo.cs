@@ -14,9 +14,6 @@ public class FriendInfo : RequestDecoder<FriendInfo>
     public bool online;
     public FriendInfoResponse friendInfoResponse;
 
-    /// <summary>
-    /// Set once the additional data came from the server, so later calls reuse it.
-    /// </summary>
     private bool additionalDataReceived;
 
     public FriendInfo() {}

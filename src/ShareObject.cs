@@ -15,9 +15,6 @@ public class ShareObject
 	public string actionText;
 	public string actionHref;
 
-	/// <summary>
-	/// The level the share is about, when it is about one.
-	/// </summary>
 	public int CurrentLevelIndex;
 
 	public ShareObject(ShareActionTypes type, string imageUrl, DictionaryFixed<string, string> values)

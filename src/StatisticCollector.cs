@@ -11,9 +11,6 @@ public static class StatisticCollector
 {
 	static bool initialized;
 
-	/// <summary>
-	/// Tells the reports of one run apart.
-	/// </summary>
 	static string sessionId;
 
 	public static void Init()

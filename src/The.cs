@@ -8,9 +8,6 @@ public static class The
 	/// </summary>
 	public static Progress progress;
 
-	/// <summary>
-	/// The level being played or about to be played.
-	/// </summary>
 	public static LevelConfig level;
 
 	/// <summary>
