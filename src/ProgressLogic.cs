@@ -150,9 +150,6 @@ public static class ProgressLogic
 		return The.progress.IsCampaignCompleted(campaign);
 	}
 
-	/// <summary>
-	/// True when every configured campaign is completed.
-	/// </summary>
 	public static bool IsGameCompleted()
 	{
 		if (The.progress == null)

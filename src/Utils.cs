@@ -137,9 +137,6 @@ public static class Utils
 		return sb.ToString();
 	}
 
-	/// <summary>
-	/// Returns the text cut to maxLength characters; the string passed in is not changed.
-	/// </summary>
 	public static string LimitLength(string text, int maxLength)
 	{
 		if (text != null && text.Length > maxLength)
