@@ -114,25 +114,10 @@ public static partial class SceneBuilder
 			field.SetValue(sounds, clip);
 		}
 
-		GameObject mission = GamePopup("MissionPopup", "Title Text", "OkButton CloseButton LeaderboardButton");
-		GameObject confirm = GamePopup("ConfirmPopup", "Text", "OkButton");
-		GameObject spellPopup = GamePopup("SpellPopup", "Title Text Count", "UseButton BuyButton CloseButton");
-		Make("Icon", spellPopup).AddComponent<UISprite>();
-		GameObject buySpell = GamePopup("BuySpellPopup", "Title Text Price", "BuyButton CloseButton");
-		Make("Icon", buySpell).AddComponent<UISprite>();
-		GameObject shop = GamePopup("BuyScreenNew", "", "CloseButton");
-		GameObject pack = Make("Pack", shop);
-		Label("Text", pack);
-		Label("Price", pack);
-		List<PrefabConfig> popups = new List<PrefabConfig>();
-		foreach (GameObject popup in new GameObject[] { mission, confirm, spellPopup, buySpell, shop })
-		{
-			Engine.MakePrefab(popup);
-			PrefabConfig config = new PrefabConfig();
-			config.name = popup.name;
-			config.prefab = popup;
-			popups.Add(config);
-		}
+		List<PrefabConfig> popups = SharedPopups();
+		popups.Add(PopupPrefab("MissionPopup", "Title", "Text", "OkButton", "CloseButton", "LeaderboardButton"));
+		popups.Add(PopupPrefab("SpellPopup", "Title", "Text", "Count", "UseButton", "BuyButton", "CloseButton", "Icon"));
+		popups.Add(PopupPrefab("BuySpellPopup", "Title", "Text", "Price", "BuyButton", "CloseButton", "Icon"));
 		PrefabLibrary.Add(popups);
 	}
 
@@ -155,15 +140,5 @@ public static partial class SceneBuilder
 		scores.type = type;
 		scores.killsBall = killsBall;
 		scores.particles = zone.AddComponent<ParticleSystem>();
-	}
-
-	/// A popup's prefab with its labels and buttons, named by space-separated lists; the caller
-	/// marks it as a prefab once complete.
-	static GameObject GamePopup(string name, string labels, string buttons)
-	{
-		GameObject root = Make(name, null);
-		foreach (string label in labels.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries)) Label(label, root);
-		foreach (string button in buttons.Split(' ')) Button(button, root);
-		return root;
 	}
 }

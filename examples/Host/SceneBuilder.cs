@@ -138,7 +138,6 @@ public static partial class SceneBuilder
 		logic.MapFriendPrefab = AvatarPrefab("MapFriend");
 		logic.MapMePrefab = AvatarPrefab("MapMe");
 		logic.prefabConfig = Popups();
-		AddWealthPopups(logic.prefabConfig);
 		AllLevels levels = Prefab("AllLevels").AddComponent<AllLevels>();
 		for (int i = 1; i <= MapLevels; i++) levels.levelFiles.Add(string.Format("Levels/FirstCampaign{0:00}", i));
 		logic.levelsPrefab = levels;
