@@ -64,8 +64,14 @@ public class FacebookTests : IDisposable
 	[Fact]
 	public void APurchaseGoesToTheWrappedServiceAndStaysUnpaid()
 	{
+		GameServer server;
+		ServerState state = new ServerState();
+		ServerSetup.LobbyServerAddress = GameRun.StartServer(out server, state) + GameServer.Path;
 		int rubies = Wealth.Get(WealthType.RUBIES);
 		Payments.Purchase(PurchaseKind.purchase_100_rubies);
+		GameRun.Frames(1f);
+		server.Stop();
+		Assert.Equal("purchase_100_rubies", Assert.Single(state.payments).GetString("type"));
 		Assert.Equal(rubies, Wealth.Get(WealthType.RUBIES));
 	}
 
