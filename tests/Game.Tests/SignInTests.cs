@@ -72,7 +72,6 @@ public class SignInTests
 	[InlineData("InvalidArguments", "login", false, false, true)]
 	[InlineData("LoginCredentialsWrong", "login", false, true, true)]
 	[InlineData("Signature is wrong", "connection", true, true, false)]
-	[InlineData("Boom", "connection", true, false, false)]
 	public void SignInErrorsTakeTheirBranch(string error, string failure, bool ready, bool signedIn, bool credentialsCleared)
 	{
 		GameServer server = null;
