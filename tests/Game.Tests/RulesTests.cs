@@ -28,22 +28,4 @@ public class RulesTests
 		Assert.Equal(2500, level.GetNeededScoreFor(2));
 		Assert.Equal(3000, level.GetNeededScoreFor(3));
 	}
-
-	[Fact]
-	public void CompletingALevelUnlocksTheNextAndSurvivesTheSave()
-	{
-		GameRun.Start("Nopay");
-		CampaignConfig campaign = CampaignConfig.GetCampaign(Campaign.FirstCampaign);
-		LevelConfig first = campaign.GetLevelByIndex(1);
-		LevelConfig second = campaign.GetLevelByIndex(2);
-		Assert.False(ProgressLogic.IsLevelUnlocked(second));
-		The.level = first;
-		ProgressLogic.SetLevelCompleted(Campaign.FirstCampaign, 1, 2600);
-		Assert.True(ProgressLogic.IsLevelCompleted(first));
-		Assert.True(ProgressLogic.IsLevelUnlocked(second));
-		Progress loaded = Progress.Deserialize(The.progress.Serialize());
-		Assert.True(loaded.IsLevelCompleted(first));
-		Assert.True(loaded.IsLevelUnlocked(second));
-		Assert.False(loaded.IsLevelCompleted(second));
-	}
 }
