@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// Bonuses, gifts and their popups: the bonuses granted at start, the popup queue, BonusSetup's
-/// day rules and one-time bonus, and the order GlobalLogic shows them in.
+/// Bonuses, gifts and their popups: the bonuses granted at start (once), the popup queue,
+/// BonusSetup's day rules, and the order GlobalLogic shows them in.
 public class BonusesTests
 {
 	[Fact]
@@ -20,6 +20,7 @@ public class BonusesTests
 		output = GameRun.RunHost("wait 2\ndump DailyBonusPopup\nquit\n", "--prefs", prefs);
 		Assert.Contains("Wealth: rubies 35,", output);
 		Assert.DoesNotContain("DailyBonusPopup (", output);
+		Assert.DoesNotContain("Popup shown: BonusPopupRuby", output);
 	}
 
 	/// The game on its map, offline, with no bonus or gift queued and no popup open.
@@ -182,18 +183,5 @@ public class BonusesTests
 		Assert.Equal("day 4 (25), then 5", Chained(3, 3));
 		Assert.Equal("day 0 (5), then 8", Chained(3, 6));
 		Assert.Equal("day 1 (10), then 2", Chained(1, 8));
-	}
-
-	[Fact]
-	public void RegistrationBonusIsGrantedOnce()
-	{
-		PlayerPrefs.path = GameRun.TempFile("prefs");
-		IntegrationCallbacks.ShowGiftsAndBonusesPopup = delegate { };
-		Auth.loginData = new LoginData(null);
-		BonusSetup.GrantRegistrationBonusIfAvailable();
-		BonusSetup.GrantRegistrationBonusIfAvailable();
-		IntegrationCallbacks.ShowGiftsAndBonusesPopup = GlobalLogic.ShowGiftsAndBonusesPopup;
-		Assert.Single(Auth.loginData.bonuses);
-		Assert.Equal("BonusType: ONE_TIME, RewardType: RUBIES, Completed: True, Amount: 10, Name: registrationBonus, Day: 0", Auth.loginData.bonuses[0].ToString());
 	}
 }
