@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -88,54 +87,65 @@ public class WorldMapTests
 		Assert.Null(Find(Campaign.FirstCampaign, 2, -1, buttons));
 	}
 
-	static object Call(string method, params object[] args)
+	/// The avatar of that friend on the map: the level it stands on and the level nearest to it.
+	static string Avatar(string uid)
 	{
-		return typeof(WorldMapLogic).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+		foreach (FriendButtonUnity avatar in UnityEngine.Object.FindObjectsOfType(typeof(FriendButtonUnity)))
+		{
+			if (avatar.friendInfo.uid != uid) continue;
+			Transform near = null;
+			foreach (LevelButtonNewUnity button in CampaignMapUnity.GetInstance().GetLevelButtonList())
+			{
+				if (near == null || Vector3.Distance(button.transform.position, avatar.transform.position) < Vector3.Distance(near.position, avatar.transform.position)) near = button.transform;
+			}
+			return avatar.transform.parent.parent.name + " at " + near.name;
+		}
+		return "none";
 	}
 
-	static string LastKnown(FriendInfo friend)
+	/// Loads the map with that friend, fetched anew, and runs it until the friend stands on it or a
+	/// second has passed.
+	static string Visit(string uid)
 	{
-		return Call("GetFriendLastKnownPosition", friend).ToString();
+		FriendInfo friend = new FriendInfo();
+		friend.uid = uid;
+		Friends.UpdateFriends(null);
+		Friends.UpdateFriends(new List<FriendInfo> { friend });
+		Engine.LoadScene("WorldMap");
+		for (int frame = 0; frame < 50 && Avatar(uid) == "none"; frame++) GameRun.Frames(HostProgram.FrameTime);
+		return Avatar(uid);
 	}
 
+	/// A friend stands past its last level of the highest campaign it scored in, and slides there
+	/// from where it was last seen, looked up in the highest campaign seen only.
 	[Fact]
-	public void FriendsLastKnownPlaceIsLookedUpInTheHighestCampaignOnly()
+	public void FriendsStandPastTheirLastLevelAndSlideFromWhereTheyWereLastSeen()
 	{
-		FieldInfo cache = typeof(WorldMapLogic).GetField("friendsPositions", BindingFlags.NonPublic | BindingFlags.Static);
-		object saved = cache.GetValue(null);
-		cache.SetValue(null, null);
-		FriendInfo a = new FriendInfo();
-		a.uid = "a";
-		FriendInfo b = new FriendInfo();
-		b.uid = "b";
-		Call("SetFriendLastKnownPosition", a, new CampaignLevelIndex(Campaign.FirstCampaign, 3));
-		Call("SetFriendLastKnownPosition", a, new CampaignLevelIndex(Campaign.FirstCampaign, 5));
-		Assert.Equal("FirstCampaign#5", LastKnown(a));
-		Assert.Equal("None#0", LastKnown(b));
-		Call("SetFriendLastKnownPosition", b, new CampaignLevelIndex(Campaign.Update, 2));
-		Assert.Equal("Update#2", LastKnown(b));
-		Assert.Equal("None#0", LastKnown(a));
-		cache.SetValue(null, saved);
-	}
-
-	static CampaignInfo Scores(params int[] scores)
-	{
-		CampaignInfo info = new CampaignInfo();
-		info.levelScores = new DictionaryFixed<int, int>();
-		for (int i = 0; i < scores.Length; i++) info.levelScores.Add(i + 1, scores[i]);
-		return info;
-	}
-
-	[Fact]
-	public void FriendsCampaignIsTheHighestWithAScore()
-	{
-		DictionaryFixed<Campaign, CampaignInfo> levels = new DictionaryFixed<Campaign, CampaignInfo>();
-		levels.Add(Campaign.Update, new CampaignInfo());
-		Assert.Equal(Campaign.None, Call("GetMaxCampaignFromListWithLevels", levels));
-		levels[Campaign.Update] = Scores(0);
-		levels.Add(Campaign.FirstCampaign, Scores(0, 120));
-		Assert.Equal(Campaign.FirstCampaign, Call("GetMaxCampaignFromListWithLevels", levels));
-		levels[Campaign.Update] = Scores(50);
-		Assert.Equal(Campaign.Update, Call("GetMaxCampaignFromListWithLevels", levels));
+		GameServer server;
+		ServerState state = new ServerState();
+		SignInTests.Boot(GameRun.StartServer(out server, state));
+		PartnerSetup.SetPartner(PartnerKind.Cheats);
+		SignInTests.SignedIn(state);
+		foreach (string uid in new string[] { "f", "g" })
+		{
+			Account account = new Account();
+			account.uid = uid;
+			state.accounts.Add(account);
+			state.levelScores[uid] = new Dictionary<string, Dictionary<int, int>>();
+			state.levelScores[uid]["FirstCampaign"] = new Dictionary<int, int> { { 1, 120 }, { 2, 300 } };
+		}
+		state.levelScores["f"]["Update"] = new Dictionary<int, int> { { 1, 0 } };
+		state.levelScores["g"]["Update"] = new Dictionary<int, int> { { 1, 50 } };
+		Assert.Equal("Level3 at Level3", Visit("f"));
+		state.levelScores["f"]["FirstCampaign"][4] = 100;
+		Assert.Equal("Level5 at Level3", Visit("f"));
+		// The map has no Update levels: g stands nowhere, but is seen in Update.
+		Assert.Equal("none", Visit("g"));
+		state.levelScores["f"]["FirstCampaign"].Remove(4);
+		Assert.Equal("Level3 at Level3", Visit("f"));
+		server.Stop();
+		PartnerSetup.SetPartner(PartnerKind.Nopay);
+		Friends.UpdateFriends(null);
+		Auth.currentAuth = null;
 	}
 }
