@@ -15,6 +15,13 @@ using Debug = UnityEngine.Debug;
 public static class GameRun
 {
 	public static readonly List<string> Log = new List<string>();
+	static readonly List<string> tempFiles = new List<string>();
+
+	/// The files handed out by TempFile go when the run ends.
+	static GameRun()
+	{
+		AppDomain.CurrentDomain.ProcessExit += delegate { foreach (string file in tempFiles) File.Delete(file); };
+	}
 
 	/// Starts the game at the Loader scene with a fresh prefs file and runs it until the map is up.
 	public static void Start(string partner)
@@ -40,7 +47,9 @@ public static class GameRun
 
 	public static string TempFile(string name)
 	{
-		return Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N") + ".json");
+		string file = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N") + ".json");
+		tempFiles.Add(file);
+		return file;
 	}
 
 	/// A server stand-in of its own on a free port (keeping the given state); returns its base address.
