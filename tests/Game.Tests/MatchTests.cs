@@ -151,4 +151,27 @@ public class MatchTests
 		GameRun.Frames(2f);
 		Assert.True(Logged("Time is up!"));
 	}
+
+	/// The scene helpers in the dump: a blocked bomb hides its countdown, the time limit counts
+	/// down, the shine stays upright on the turned ball, the water reflects and waves, the slots fill
+	/// as the top row empties, and a side bumper plays "Hit" in the pinball.
+	[Fact]
+	public void TheSceneHelpersShowInTheDump()
+	{
+		GameRun.Start("Nopay");
+		GameLogic logic = Play(Level(WinCondition.EmptyCells, 0, 90, 1, "g..............g2", "grrrrrrrrrrr...r", ".rrrrrrrrrrr", "rrrrrrrrrrrr"));
+		HostProgram.Run("mouse -6 8");
+		string dump = HostProgram.Dump("");
+		string water = HostProgram.Dump("WaterTile");
+		Assert.DoesNotContain("Timer (", dump);
+		Assert.Contains("CountDown (0, 0) [text \"1:29\"]", dump);
+		Assert.Matches("turned 22.5 \\[sprite Bullet\\w+\\] \\[Bullet\\] \\[DontRotate\\]\n  Shine \\(0, -6.5\\) \\[sprite shine\\]\n", dump);
+		Assert.Contains("Water (0, -27) [PlanarReflection of WaterTile for Camera] [WaterBase of WaterTile for Camera]", dump);
+		Land(ColorKind.Green0, logic.cells[1][0].candy.gameObject, 0, 2);
+		GameRun.Frames(0.1f);
+		Assert.NotEqual(water, HostProgram.Dump("WaterTile"));
+		Assert.Contains("StarSlot(Clone) (0, 0.42) [sprite full-slot]", HostProgram.Dump("StarIcons"));
+		for (int second = 0; second < 20 && !HostProgram.Dump("Pinball").Contains("[animator Hit]"); second++) GameRun.Frames(1f);
+		Assert.Contains("[animator Hit]", HostProgram.Dump("Pinball"));
+	}
 }
