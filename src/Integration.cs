@@ -174,12 +174,17 @@ class Integration : MonoBehaviour
         }
         if (Auth.loginData != null)
         {
-            BonusSetup.GrantRegistrationBonusIfAvailable();
-            // The daily bonus is paid only where the wealth is local (as ApplyBonusOnStartup
-            // does); where the server keeps it, the server hands out its own bonuses.
+            // The bonuses are granted only where the wealth is local (as ApplyBonusOnStartup
+            // pays); where the server keeps it, the server hands out its own bonuses with the
+            // sign-in, and they are shown here.
             if (PartnerSetup.currentPartnerConfig.localWealth)
             {
+                BonusSetup.GrantRegistrationBonusIfAvailable();
                 BonusSetup.GrantChainedBonusIfAvailable();
+            }
+            else
+            {
+                ShowGiftsAndBonusesPopup();
             }
         }
     }

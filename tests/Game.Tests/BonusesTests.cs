@@ -109,13 +109,20 @@ public class BonusesTests
 	}
 
 	[Fact]
-	public void AServerWealthPartnerIsOfferedNoLocalDailyBonus()
+	public void AServerWealthPartnerIsShownTheBonusOfItsSignInAndGrantedNoLocalBonus()
 	{
 		GameServer server;
-		string url = GameRun.StartServer(out server);
+		ServerState state = new ServerState();
+		string url = GameRun.StartServer(out server, state);
+		Account ann = new Account();
+		ann.uid = "1001";
+		ann.partner = "fba";
+		state.accounts.Add(ann);
+		Routes.Command(state, "bonus 1001 STARS 3");
 		string output = GameRun.RunHost("wait 3\nquit\n", "--partner", "Facebook", "--fb-user", "1001", "--server", url, "--prefs", GameRun.TempFile("prefs"));
 		server.Stop();
-		Assert.Contains("Popup shown: BonusPopupRuby", output);
+		Assert.Contains("Popup shown: BonusPopupStars", output);
+		Assert.DoesNotContain("BonusIncome", output);
 		Assert.DoesNotContain("DailyBonusPopup", output);
 	}
 

@@ -47,7 +47,7 @@ public class FriendsTests
 		GameRun.Frames(0.5f);
 		The.progress = null;
 		Auth.currentAuth = null;
-		string a = Host(url, "1001", "1002:Bob", "wait 3\nscene WorldMap\nwait 1\ndump Level3\nclick SendButton\nwait 1\n");
+		string a = Host(url, "1001", "1002:Bob", "wait 3\nclick SendButton\nwait 1\nscene WorldMap\nwait 1\ndump Level3\n");
 		AccountWealth wealth = new AccountWealth();
 		wealth.balances["RUBIES"] = 55;
 		wealth.balances["LIVES"] = 4;
