@@ -348,7 +348,13 @@ public static class Wealth
             bool retry = false;
             try
             {
-                Debug.Log("Wealth: reported " + transaction + ", server " + WWWRequestEncoder.DecodeResponse(www, W.Deserialize));
+                W answer = WWWRequestEncoder.DecodeResponse(www, W.Deserialize);
+                Debug.Log("Wealth: reported " + transaction + ", server " + answer);
+                // The answer's next life sets the lives timer, as the wealth poll does.
+                if (answer.type == WealthType.LIVES.ToString())
+                {
+                    SetSecondsTilNextIncome(WealthType.LIVES, answer.secondsTillNext);
+                }
                 if (transaction.onReported != null)
                 {
                     transaction.onReported();
