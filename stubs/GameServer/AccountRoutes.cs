@@ -121,22 +121,29 @@ public static partial class Routes
 	}
 
 	/// An operator's console line: "bonus UID REWARD AMOUNT [ITEM]" queues a bonus for the account's
-	/// next sign-in or ping, "statistics LEVEL" sets the statistics level that ping hands out.
+	/// next sign-in or ping, "daily UID DAY REWARD AMOUNT" a chained daily bonus of that day (from 0)
+	/// likewise, "statistics LEVEL" sets the statistics level that ping hands out.
 	/// Returns the line to print.
 	public static string Command(ServerState state, string line)
 	{
 		string[] words = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		int number;
+		int day = -1;
+		if (words.Length == 5 && words[0] == "daily" && int.TryParse(words[2], out day))
+		{
+			words = new string[] { "bonus", words[1], words[3], words[4] };
+		}
 		if (words.Length >= 4 && words[0] == "bonus" && int.TryParse(words[3], out number))
 		{
 			Account account = AccountOfUid(state, words[1]);
 			if (account == null) return "no account " + words[1];
 			JsonObject bonus = new JsonObject();
 			bonus.Add("_t", "BonusResponse");
-			bonus.Add("bonusType", "ONE_TIME");
+			bonus.Add("bonusType", day >= 0 ? "PER_DAY_CHAINED" : "ONE_TIME");
 			bonus.Add("rewardType", words[2]);
 			bonus.Add("amount", (long)number);
 			if (words.Length > 4) bonus.Add("name", words[4]);
+			if (day >= 0) bonus.Add("day", (long)day);
 			account.bonuses.Add(bonus);
 			return "queued for " + account.uid + ": " + bonus;
 		}
@@ -145,6 +152,6 @@ public static partial class Routes
 			state.statisticsLevel = number;
 			return "statistics level " + number;
 		}
-		return "commands: bonus UID REWARD AMOUNT [ITEM], statistics LEVEL";
+		return "commands: bonus UID REWARD AMOUNT [ITEM], daily UID DAY REWARD AMOUNT, statistics LEVEL";
 	}
 }
