@@ -172,6 +172,7 @@ public static class FB
 	{
 		Record(feeds, "toId", toId, "link", link, "linkName", linkName, "linkCaption", linkCaption, "linkDescription", linkDescription,
 			"picture", picture, "mediaSource", mediaSource, "actionName", actionName, "actionLink", actionLink);
+		UnityEngine.Debug.Log("FB.Feed posted: " + linkName + " - " + linkDescription);
 	}
 
 	static JsonObject Person(string id, bool nameOnly)
