@@ -41,7 +41,14 @@ public class HostProgram
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
-			if (!Run(line)) break;
+			try
+			{
+				if (!Run(line)) break;
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("cannot run \"" + line + "\": " + (e is IndexOutOfRangeException ? "a word is missing" : e.Message));
+			}
 		}
 		Engine.Quit();
 		PlayerPrefs.Save();
@@ -104,6 +111,7 @@ public class HostProgram
 		case "mouse":
 		case "tap":
 			// A world point, turned into screen pixels through the scene's camera.
+			if (Camera.main == null) throw new InvalidOperationException("there is no camera in this scene");
 			Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(float.Parse(words[0], CultureInfo.InvariantCulture), float.Parse(words[1], CultureInfo.InvariantCulture), 0));
 			if (command == "tap")
 			{
