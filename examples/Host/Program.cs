@@ -214,10 +214,9 @@ public class HostProgram
 	{
 		GameObject go = Find(name);
 		if (go == null) return false;
-		Collider collider = go.GetComponent<Collider>();
 		Collider2D collider2d = go.GetComponent<Collider2D>();
 		UIButton button = go.GetComponent<UIButton>();
-		return (collider != null && !collider.enabled) || (collider2d != null && !collider2d.enabled) || (button != null && !(button.enabled && button.isEnabled));
+		return (collider2d != null && !collider2d.enabled) || (button != null && !(button.enabled && button.isEnabled));
 	}
 
 	/// The active objects (or one of them, with its children) and the state of their components.
