@@ -74,6 +74,9 @@ public class GameLogic : MonoBehaviour
 
     internal int score;
 
+    /// <summary>
+    /// Seconds played in this match.
+    /// </summary>
     internal float passedTime;
 
     /// <summary>

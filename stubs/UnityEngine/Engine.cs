@@ -241,7 +241,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// Calls a message method by name, as Unity does.
 		internal static void Call(Component target, string name, object arg)
 		{
 			MethodInfo method = FindMethod(target.GetType(), name);
