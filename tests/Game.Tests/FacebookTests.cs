@@ -14,8 +14,7 @@ public class FacebookTests : IDisposable
 	{
 		GameRun.Start("Nopay");
 		original = The.paymentService;
-		PartnerSetup.SetPartner(PartnerKind.Facebook);
-		The.paymentService = PaymentSystemFactory.CreatePaymentService(Integration.instance.gameObject, string.Empty, true);
+		GameRun.Use(PartnerKind.Facebook);
 		Friends.myFriendInfo = new FriendInfo();
 		Friends.myFriendInfo.name = "Anna";
 		GameRun.Log.Clear();

@@ -65,6 +65,23 @@ public static class GameRun
 		return "http://127.0.0.1:" + port;
 	}
 
+	/// Signed in as "p" on a server stand-in of its own, as the test partner (a partner with sign-in).
+	public static ServerState Online(out GameServer server)
+	{
+		ServerState state = new ServerState();
+		SignInTests.Boot(StartServer(out server, state));
+		PartnerSetup.SetPartner(PartnerKind.Cheats);
+		SignInTests.SignedIn(state);
+		return state;
+	}
+
+	/// That partner for the build, with a payment service of its own.
+	public static void Use(PartnerKind kind)
+	{
+		PartnerSetup.SetPartner(kind);
+		The.paymentService = PaymentSystemFactory.CreatePaymentService(Integration.instance.gameObject, string.Empty, true);
+	}
+
 	/// Runs the host program as a player would, with its settings and a command script; returns
 	/// everything it printed.
 	public static string RunHost(string script, params string[] settings)

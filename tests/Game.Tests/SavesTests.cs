@@ -21,17 +21,6 @@ public class SavesTests
 		return hash;
 	}
 
-	/// Signed in on a server stand-in (as a partner with sign-in) with the given progress in memory.
-	static ServerState Online(Progress local, out GameServer server)
-	{
-		ServerState state = new ServerState();
-		SignInTests.Boot(GameRun.StartServer(out server, state));
-		PartnerSetup.SetPartner(PartnerKind.Cheats);
-		SignInTests.SignedIn(state);
-		The.progress = local;
-		return state;
-	}
-
 	[Fact]
 	public void SaveRoundTripsThroughPlayerPrefs()
 	{
@@ -51,7 +40,8 @@ public class SavesTests
 		GameServer server;
 		Progress local = Levels(1, 100);
 		Progress remote = Levels(serverLevels, 200);
-		ServerState state = Online(local, out server);
+		ServerState state = GameRun.Online(out server);
+		The.progress = local;
 		state.saveTexts["p"] = remote.Serialize();
 		OnlineSaves.Init();
 		GameRun.Frames(0.1f);
@@ -79,7 +69,8 @@ public class SavesTests
 	public void UploadsChainOnTheServerSaveAndRetryOnlyOnTheirOwn()
 	{
 		GameServer server;
-		ServerState state = Online(Levels(1, 100), out server);
+		ServerState state = GameRun.Online(out server);
+		The.progress = Levels(1, 100);
 		OnlineSaves.Init();
 		Saves.SaveProgressToServer();
 		GameRun.Frames(0.1f);

@@ -36,9 +36,8 @@ public class SignInTests
 		string device = SystemInfo.deviceUniqueIdentifier;
 		SystemInfo.deviceUniqueIdentifier = "dev-1";
 		Integration.SetDeviceID();
-		PartnerSetup.SetPartner(PartnerKind.Cheats);
 		AbstractPaymentService original = The.paymentService;
-		The.paymentService = PaymentSystemFactory.CreatePaymentService(Integration.instance.gameObject, string.Empty, true);
+		GameRun.Use(PartnerKind.Cheats);
 		Payments.InitPaymentService();
 		GameRun.Frames(1f);
 		server.Stop();

@@ -27,12 +27,6 @@ public class WealthTests : IDisposable
 		RubySetup.LifeIncomeDelay = lifeDelay;
 	}
 
-	static void Use(PartnerKind kind)
-	{
-		PartnerSetup.SetPartner(kind);
-		The.paymentService = PaymentSystemFactory.CreatePaymentService(Integration.instance.gameObject, string.Empty, true);
-	}
-
 	/// Frames with real time between them, for the server's answers: for that much game time, or
 	/// until done (at most 5 s of real time).
 	static void Run(float seconds, Func<bool> done)
@@ -60,7 +54,7 @@ public class WealthTests : IDisposable
 	[Fact]
 	public void CheatsShopPackAndPremiumAreGrantedAtOnce()
 	{
-		Use(PartnerKind.Cheats);
+		GameRun.Use(PartnerKind.Cheats);
 		The.paymentService.InitRubiesForSell();
 		BuyScreenNew.ShowPopup();
 		HostProgram.Run("click purchase_250_rubies");
@@ -74,7 +68,7 @@ public class WealthTests : IDisposable
 	{
 		GameServer server;
 		ServerSetup.LobbyServerAddress = GameRun.StartServer(out server) + GameServer.Path;
-		Use(PartnerKind.DalderioStandalone);
+		GameRun.Use(PartnerKind.DalderioStandalone);
 		Application.lastOpenedUrl = null;
 		Payments.Purchase(PurchaseKind.purchase_55_rubies);
 		Run(0, delegate { return Application.lastOpenedUrl != null; });
@@ -87,7 +81,7 @@ public class WealthTests : IDisposable
 	[Fact]
 	public void XiaomiCallsItsSdkAndIsPaidOnlyByOnPurchase()
 	{
-		Use(PartnerKind.Xiaomi);
+		GameRun.Use(PartnerKind.Xiaomi);
 		Payments.Purchase(PurchaseKind.purchase_100_rubies);
 		Assert.Contains("Log: Unity3D purchase calling...", GameRun.Log);
 		Assert.Equal(55, Rubies());
@@ -163,7 +157,7 @@ public class WealthTests : IDisposable
 		GameServer server;
 		ServerState state = new ServerState();
 		string address = GameRun.StartServer(out server, state) + GameServer.Path;
-		Use(PartnerKind.DalderioStandalone);
+		GameRun.Use(PartnerKind.DalderioStandalone);
 		SignInTests.SignedIn(state);
 		Wealth.Set(WealthType.LIVES, 3);
 		// The server is not reached yet: the change stays unreported and is sent again 10 s later.

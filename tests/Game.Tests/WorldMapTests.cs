@@ -122,10 +122,7 @@ public class WorldMapTests
 	public void FriendsStandPastTheirLastLevelAndSlideFromWhereTheyWereLastSeen()
 	{
 		GameServer server;
-		ServerState state = new ServerState();
-		SignInTests.Boot(GameRun.StartServer(out server, state));
-		PartnerSetup.SetPartner(PartnerKind.Cheats);
-		SignInTests.SignedIn(state);
+		ServerState state = GameRun.Online(out server);
 		foreach (string uid in new string[] { "f", "g" })
 		{
 			Account account = new Account();
