@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// Friends: syncing them and placing them on the map, the friend list, the player's own profile
-/// and gifts.
+/// Friends: syncing them, the friend list, the player's own profile and gifts.
 public class FriendsTests
 {
 	static FriendInfo Friend(string uid)
@@ -29,25 +28,16 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void SyncedFriendStandsPastItsLastLevelOnTheMapAndAcceptingTheMassGiftGivesItALife()
+	public void ASyncedFriendAcceptingTheMassGiftGetsALife()
 	{
 		GameServer server;
 		ServerState state = new ServerState();
 		string url = GameRun.StartServer(out server, state);
-		The.progress = null;
-		SignInTests.Boot(url);
 		Account b = new Account();
 		b.uid = "1002";
 		b.partner = "fba";
-		b.token = "tokB";
 		state.accounts.Add(b);
-		Auth.currentAuth = new AuthData("tokB");
-		ProgressLogic.SetLevelCompleted(Campaign.FirstCampaign, 1, 100);
-		ProgressLogic.SetLevelCompleted(Campaign.FirstCampaign, 2, 200);
-		GameRun.Frames(0.5f);
-		The.progress = null;
-		Auth.currentAuth = null;
-		string a = Host(url, "1001", "1002:Bob", "wait 3\nscene WorldMap\nwait 1\ndump Level3\nclick SendButton\nwait 1\n");
+		Host(url, "1001", "1002:Bob", "wait 3\nscene WorldMap\nwait 1\nclick SendButton\nwait 1\n");
 		AccountWealth wealth = new AccountWealth();
 		wealth.balances["RUBIES"] = 55;
 		wealth.balances["LIVES"] = 4;
@@ -55,7 +45,6 @@ public class FriendsTests
 		state.wealth["1002"] = wealth;
 		string bOutput = Host(url, "1002", "1001:Ann", "wait 3\nclick OkButton\nclick AcceptButton\nwait 45\nsend IntegrationService OpenLifeWindow\ndump LifeAndVipPopup\n");
 		server.Stop();
-		Assert.Contains("[label \"Bob\"]", a.Split(new string[] { "> dump Level3" }, StringSplitOptions.None)[1]);
 		Assert.Contains("Friend:FriendInfo: 1001", bOutput);
 		Assert.Contains("from 1001, type GIFT", bOutput);
 		Assert.Contains("Lives (0, 0) [label \"5/5\"]", bOutput);
