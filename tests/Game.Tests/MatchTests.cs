@@ -107,7 +107,24 @@ public class MatchTests
 		Assert.Equal(7.8, position.x, 3);
 		Assert.False(logic.MoveAndReflect(ref position, new Vector3(-0.4f, 1, 0)));
 		GameGui.instance.ShowObjectives();
+		Assert.NotNull(HostProgram.Find("MissionPopup"));
 		Assert.Null(HostProgram.Find("LeaderboardButton"));
+	}
+
+	/// Where the partner has leaderboards (Facebook), the mission popup's button shows the level's board.
+	[Fact]
+	public void OnFacebookTheMissionPopupsLeaderboardButtonShowsTheLevelsBoard()
+	{
+		GameRun.Start("Nopay");
+		AbstractPaymentService original = The.paymentService;
+		GameRun.Use(PartnerKind.Facebook);
+		Play(Level(WinCondition.Scores, 9, 0, 100000, "gg"));
+		GameGui.instance.ShowObjectives();
+		HostProgram.Run("click LeaderboardButton");
+		Object.Destroy(The.paymentService);
+		The.paymentService = original;
+		PartnerSetup.SetPartner(PartnerKind.Nopay);
+		Assert.True(Logged("showing eleaderboard for:FirstCampaign 1"));
 	}
 
 	[Fact]
