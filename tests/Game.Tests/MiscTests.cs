@@ -73,6 +73,21 @@ public class MiscTests
 		}
 	}
 
+	/// The mission popup stops the match clock while it is open.
+	[Fact]
+	public void TheMissionPopupStopsTheMatchClockUntilItCloses()
+	{
+		GameRun.Start("Nopay");
+		GameLogic logic = MatchTests.Play(MatchTests.Level(WinCondition.Scores, 5, 0, 1000, "gg"));
+		GameGui.instance.ShowObjectives();
+		float passed = logic.passedTime;
+		GameRun.Frames(1f);
+		Assert.Equal(passed, logic.passedTime);
+		HostProgram.Run("click OkButton");
+		GameRun.Frames(1f);
+		Assert.True(logic.passedTime > passed);
+	}
+
 	/// The page's calls: the one-ruby pack, sent twice, is added to the shop once, and the stolen
 	/// game reaches the server's statistics.
 	[Fact]
