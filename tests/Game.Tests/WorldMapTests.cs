@@ -44,6 +44,9 @@ public class WorldMapTests
 		GameRun.Frames(0.1f);
 		HostProgram.Run("click PlayButton");
 		Assert.Equal("WorldMap", Application.loadedLevelName);
+		HostProgram.Run("scene Menu");
+		HostProgram.Run("click PlayButton");
+		Assert.Equal("WorldMap", Application.loadedLevelName);
 		The.progress = null;
 		The.level = null;
 	}
