@@ -41,7 +41,14 @@ public class HostProgram
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
-			if (!Run(line)) break;
+			try
+			{
+				if (!Run(line)) break;
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("cannot run \"" + line + "\": " + (e is IndexOutOfRangeException ? "a word is missing" : e.Message));
+			}
 		}
 		Engine.Quit();
 		PlayerPrefs.Save();
@@ -104,6 +111,7 @@ public class HostProgram
 		case "mouse":
 		case "tap":
 			// A world point, turned into screen pixels through the scene's camera.
+			if (Camera.main == null) throw new InvalidOperationException("there is no camera in this scene");
 			Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(float.Parse(words[0], CultureInfo.InvariantCulture), float.Parse(words[1], CultureInfo.InvariantCulture), 0));
 			if (command == "tap")
 			{
@@ -206,10 +214,9 @@ public class HostProgram
 	{
 		GameObject go = Find(name);
 		if (go == null) return false;
-		Collider collider = go.GetComponent<Collider>();
 		Collider2D collider2d = go.GetComponent<Collider2D>();
 		UIButton button = go.GetComponent<UIButton>();
-		return (collider != null && !collider.enabled) || (collider2d != null && !collider2d.enabled) || (button != null && !(button.enabled && button.isEnabled));
+		return (collider2d != null && !collider2d.enabled) || (button != null && !(button.enabled && button.isEnabled));
 	}
 
 	/// The active objects (or one of them, with its children) and the state of their components.

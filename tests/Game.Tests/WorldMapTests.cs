@@ -44,6 +44,9 @@ public class WorldMapTests
 		GameRun.Frames(0.1f);
 		HostProgram.Run("click PlayButton");
 		Assert.Equal("WorldMap", Application.loadedLevelName);
+		HostProgram.Run("scene Menu");
+		HostProgram.Run("click PlayButton");
+		Assert.Equal("WorldMap", Application.loadedLevelName);
 		The.progress = null;
 		The.level = null;
 	}
@@ -122,10 +125,7 @@ public class WorldMapTests
 	public void FriendsStandPastTheirLastLevelAndSlideFromWhereTheyWereLastSeen()
 	{
 		GameServer server;
-		ServerState state = new ServerState();
-		SignInTests.Boot(GameRun.StartServer(out server, state));
-		PartnerSetup.SetPartner(PartnerKind.Cheats);
-		SignInTests.SignedIn(state);
+		ServerState state = GameRun.Online(out server);
 		foreach (string uid in new string[] { "f", "g" })
 		{
 			Account account = new Account();
