@@ -114,10 +114,7 @@ public class BonusesTests
 		GameServer server;
 		ServerState state = new ServerState();
 		string url = GameRun.StartServer(out server, state);
-		Account ann = new Account();
-		ann.uid = "1001";
-		ann.partner = "fba";
-		state.accounts.Add(ann);
+		GameRun.FacebookAccount(state, "1001");
 		Routes.Command(state, "bonus 1001 STARS 3");
 		string output = GameRun.RunHost("wait 3\nquit\n", "--partner", "Facebook", "--fb-user", "1001", "--server", url, "--prefs", GameRun.TempFile("prefs"));
 		server.Stop();

@@ -33,10 +33,7 @@ public class FriendsTests
 		GameServer server;
 		ServerState state = new ServerState();
 		string url = GameRun.StartServer(out server, state);
-		Account b = new Account();
-		b.uid = "1002";
-		b.partner = "fba";
-		state.accounts.Add(b);
+		GameRun.FacebookAccount(state, "1002");
 		Host(url, "1001", "1002:Bob", "wait 3\nclick SendButton\nwait 1\n");
 		AccountWealth wealth = new AccountWealth();
 		wealth.balances["RUBIES"] = 55;

@@ -65,6 +65,15 @@ public static class GameRun
 		return "http://127.0.0.1:" + port;
 	}
 
+	/// The account of Facebook user uid, as its first sign-in makes it.
+	public static void FacebookAccount(ServerState state, string uid)
+	{
+		Account account = new Account();
+		account.uid = uid;
+		account.partner = "fba";
+		state.accounts.Add(account);
+	}
+
 	/// Signed in as "p" on a server stand-in of its own, as the test partner (a partner with sign-in).
 	public static ServerState Online(out GameServer server)
 	{
