@@ -96,8 +96,8 @@ public abstract class AbstractPaymentService : MonoBehaviour
 			Debug.LogWarning(Time.time + ": Error" + error);
 			StatisticCollector.Error(LogType.Error, error.error, "RequestAuthCoroutine");
 			// Errors the check handles fully end the coroutine here (wrong credentials start a new
-			// one without them); only "Signature is wrong" falls through to SetReady and then the
-			// retry loop.
+			// one without them); "Signature is wrong" and "InvalidArguments" fall through to
+			// SetReady and then the retry loop.
 			if (RequestAuthCoroutineCheckError(request, error))
 			{
 				yield break;
@@ -135,15 +135,23 @@ public abstract class AbstractPaymentService : MonoBehaviour
 			global::Auth.SetReady();
 		}
 		yield return new WaitForSeconds(1f);
-		// Retry every 60 seconds with no upper limit. This loop does not run the error-code checks
-		// or the wrong-credentials reporting from the first attempt.
+		// Retry every 60 seconds with no upper limit. An error answer only waits for the next try:
+		// this loop does not run the error-code checks or the wrong-credentials reporting from the
+		// first attempt.
 		while (true)
 		{
 			www = WWWRequestEncoder.EncodeRequestWWWPost(request);
 			yield return StartCoroutine(www.www.WaitForResponse());
 			if (www.www.exception == null)
 			{
-				loginToken = WWWRequestEncoder.DecodeResponse(www, LoginToken.Deserialize);
+				try
+				{
+					loginToken = WWWRequestEncoder.DecodeResponse(www, LoginToken.Deserialize);
+				}
+				catch (ErrorException ex)
+				{
+					Debug.LogWarning(Time.time + ": Error" + ex);
+				}
 				if (loginToken != null)
 				{
 					global::Auth.currentAuth = new AuthData(loginToken.loginToken);
@@ -158,8 +166,9 @@ public abstract class AbstractPaymentService : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns true when the error is final and the auth coroutine should stop. Returns false only
-	/// for "Signature is wrong", which turns off the global fallback and keeps retrying.
+	/// Returns true when the error is final and the auth coroutine should stop. Returns false for
+	/// "Signature is wrong", which turns off the global fallback and keeps retrying, and for
+	/// "InvalidArguments", whose retries go without the cleared credentials.
 	/// </summary>
 	private bool RequestAuthCoroutineCheckError(AuthRequest request, ErrorException ex)
 	{
@@ -172,8 +181,8 @@ public abstract class AbstractPaymentService : MonoBehaviour
 			return true;
 		case "InvalidArguments":
 		case "LoginCredentialsWrong":
-			// Stored credentials are cleared so they are not sent again; the request is reused by
-			// the caller with empty credentials.
+			// Stored credentials are cleared so they are not sent again; the retry reuses the
+			// request with empty credentials.
 			PlayerPrefs.DeleteKey("login");
 			PlayerPrefs.DeleteKey("password");
 			request.email = string.Empty;
@@ -183,8 +192,9 @@ public abstract class AbstractPaymentService : MonoBehaviour
 			{
 				loginCredintialsWrong = true;
 				StartCoroutine(RequestAuthCoroutine(request));
+				return true;
 			}
-			return true;
+			break;
 		case "Signature is wrong":
 			HTTP.Request.wwwGlobalFallback = false;
 			IntegrationCallbacks.OnConnectionFailed(ex.error);

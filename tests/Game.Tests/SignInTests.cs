@@ -65,10 +65,11 @@ public class SignInTests
 		Assert.Equal("ConnectionFailed", Assert.Throws<ErrorException>(delegate { www.DecodeResponse(PingResponse.Deserialize); }).error);
 	}
 
-	/// The first sign-in is answered with the error, any later one with a token.
+	/// The first two sign-ins (the first try and the first retry) are answered with the error, any
+	/// later one with a token.
 	[Theory]
 	[InlineData("TooManyDevices", "connection", true, false, false)]
-	[InlineData("InvalidArguments", "login", false, false, true)]
+	[InlineData("InvalidArguments", "login", true, true, true)]
 	[InlineData("LoginCredentialsWrong", "login", false, true, true)]
 	[InlineData("Signature is wrong", "connection", true, true, false)]
 	public void SignInErrorsTakeTheirBranch(string error, string failure, bool ready, bool signedIn, bool credentialsCleared)
@@ -79,7 +80,7 @@ public class SignInTests
 		Boot(GameRun.StartServer(out server));
 		server.Add("account/deviceAuth", delegate(GameServer.Call call)
 		{
-			if (calls++ == 0) throw new GameServer.ServerError(error);
+			if (calls++ < 2) throw new GameServer.ServerError(error);
 			return "{\"loginToken\":\"t-" + call.body.GetString("email") + "\"}";
 		});
 		IntegrationCallbacks.OnLoginFailed = delegate(string s) { failures.Add("login " + s); };
@@ -88,7 +89,7 @@ public class SignInTests
 		PlayerPrefs.SetString("password", "pw");
 		CheatsPaymentService service = new GameObject("service").AddComponent<CheatsPaymentService>();
 		service.StartCoroutine(service.RequestAuthCoroutine(service.GetAuthRequest()));
-		GameRun.Frames(2f);
+		GameRun.Frames(62f);
 		server.Stop();
 		Object.Destroy(service.gameObject);
 		Assert.Equal(failure + " " + error, failures[0]);
