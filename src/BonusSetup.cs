@@ -112,7 +112,8 @@ public static class BonusSetup
                     return false;
                 }
                 Debug.Log("used:" + timeInDaysUsed + " now:" + timeInDaysNow);
-                // A gap of two or more days updates the history here, before the grant.
+                // A gap of two or more days restarts the chain here, before the grant, so the grant
+                // pays day 0.
                 if (timeInDaysNow - timeInDaysUsed > 1)
                 {
                     UpdateBonusData(bonus, historyHolder);
@@ -163,7 +164,8 @@ public static class BonusSetup
                     int timeInDaysNow = (int) ((DateTime.UtcNow - Utils.UnixStartTime).TotalMilliseconds/(24*3600*1000));
                     Debug.Log("Days:" + ((timeInDaysNow - timeInDaysUsed).ToString()));
                     // On the next consecutive day the counter wraps from days back to 1, otherwise
-                    // it adds 1. If chainedUse was 7 yesterday, today it becomes 1.
+                    // it adds 1. If chainedUse was 7 yesterday, today it becomes 1. A missed day
+                    // restarts the chain at 0.
                     if (timeInDaysNow - timeInDaysUsed == 1)
                     {
                         bonusHistory.lastUsed = DateTime.UtcNow;
@@ -178,7 +180,7 @@ public static class BonusSetup
                     }else if (timeInDaysNow - timeInDaysUsed > 1)
                     {
                         bonusHistory.lastUsed = DateTime.UtcNow;
-                        bonusHistory.chainedUse = bonusHistory.chainedUse + 1;
+                        bonusHistory.chainedUse = 0;
                     }
                     else if (timeInDaysNow == timeInDaysUsed)
                     {

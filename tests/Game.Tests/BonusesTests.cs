@@ -184,8 +184,7 @@ public class BonusesTests
 		Assert.Equal("day 3 (20), then 4", Chained(1, 3));
 		Assert.Equal("day 6 (50), then 7", Chained(1, 6));
 		Assert.Equal("day 0 (5), then 1", Chained(1, 7));
-		Assert.Equal("day 4 (25), then 5", Chained(3, 3));
-		Assert.Equal("day 0 (5), then 8", Chained(3, 6));
+		Assert.Equal("day 0 (5), then 1", Chained(3, 3));
 		Assert.Equal("day 1 (10), then 2", Chained(1, 8));
 	}
 }
