@@ -86,8 +86,8 @@ public static class GlobalLogic
 	}
 
 	/// <summary>
-	/// Always returns false, so callers that remove the bonus only on success never remove it here.
-	/// Rubies are only added when the partner config keeps wealth locally.
+	/// Returns true, the bonus being handled: rubies are paid here (only when the partner config
+	/// keeps wealth locally), other rewards by their popup; callers then take it off the queue.
 	/// </summary>
 	static bool ApplyBonusOnStartup(BonusResponse bonus)
 	{
@@ -103,7 +103,7 @@ public static class GlobalLogic
 			Debug.LogError("ApplyBonusOnStartup " + bonus.rewardType);
 			break;
 		}
-		return false;
+		return true;
 	}
 
 	private static void OnCollectBonusResponse(BonusResponse bonusResponse)

@@ -127,16 +127,10 @@ public class IngamePopup : MonoBehaviour
 
 	/// <summary>
 	/// Shows a bonus's reward in the popup T; its "OkButton" closes it, and closing runs collect (if
-	/// any), then onClose. A collected bonus is taken off the queue as the popup opens: GlobalLogic
-	/// leaves it queued (its OnCollectBonusResponse never removes it), and a recheck while the popup
-	/// is open would show it again.
+	/// any), then onClose.
 	/// </summary>
 	protected static void ShowReward<T>(BonusResponse bonus, Action collect, Action onClose) where T : IngamePopup
 	{
-		if (collect != null && Auth.loginData != null)
-		{
-			Auth.loginData.bonuses.Remove(bonus);
-		}
 		T popup = Show<T>(delegate
 		{
 			if (collect != null)
