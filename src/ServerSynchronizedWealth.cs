@@ -45,8 +45,7 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
             serverSynchronizedWealth.Resources = new DictionaryFixed<WealthType, pint>();
             foreach (var item in Resources)
             {
-                // An unparsable key falls back to RUBIES, so it can hit an existing RUBIES entry
-                // and make Add throw.
+                // An unparsable key is passed over; an empty one falls back to RUBIES.
                 WealthType key = WealthType.RUBIES;
                 try
                 {
@@ -60,6 +59,7 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
                 catch (System.Exception ex)
                 {
                     UnityEngine.Debug.LogError("Enum parse error " + ex);
+                    continue;
                 }
                 PintHelper.PushMemberName(key.ToString());
                 pint temp = pint.Parse(item.Value); 
@@ -90,6 +90,7 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
                 catch (System.Exception ex)
                 {
                     UnityEngine.Debug.LogError("Enum parse error " + ex);
+                    continue;
                 }
                 serverSynchronizedWealth.enchants.Add(enchant);
             }

@@ -51,6 +51,16 @@ public class WealthTests : IDisposable
 		Assert.Equal(55, Rubies());
 	}
 
+	/// A saved wallet is read back, passing over a resource name that this game does not know.
+	[Fact]
+	public void ASavedWalletIsReadBackWithoutANameItDoesNotKnow()
+	{
+		PlayerPrefs.SetString("wealth", "{\"Resources\":{\"RUBIES\":40,\"GEMS\":7,\"LIVES\":3}}");
+		Wealth.Init();
+		Assert.Equal(40, Rubies());
+		Assert.Equal(3, Wealth.Get(WealthType.LIVES));
+	}
+
 	[Fact]
 	public void CheatsShopPackAndPremiumAreGrantedAtOnce()
 	{
