@@ -213,7 +213,7 @@ public abstract class AbstractPaymentService : MonoBehaviour
 
 	public virtual void ShowLeaderboard(Campaign campaign, int levelIndex)
 	{
-		string text = "LEAD_" + campaign.ToString().ToUpper() + levelIndex;
+		string text = "LEAD_" + campaign.ToString().ToUpperInvariant() + levelIndex;
 		Debug.Log("Abstract payment service! Leaderboard " + text);
 	}
 

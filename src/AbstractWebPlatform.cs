@@ -112,8 +112,11 @@ internal abstract class AbstractWebPlatform : AbstractPaymentService
 					List<W> list = WWWRequestEncoder.DecodeResponseArray(request, W.DeserializeJson);
 					foreach (W item in list)
 					{
-						// Enum.Parse throws on an unknown type name. The catch then drops the
-						// remaining entries of this response.
+						// A type name this game does not know is passed over.
+						if (!Enum.IsDefined(typeof(WealthType), item.type))
+						{
+							continue;
+						}
 						WealthType wealthType = (WealthType)Enum.Parse(typeof(WealthType), item.type);
 						Wealth.Set(wealthType, item.balance);
 						if (wealthType == WealthType.LIVES)

@@ -33,9 +33,9 @@ public class BonusHistory
         {
             try
             {
-                // Parsing uses the current culture, as ToString does when writing, so a save moved
-                // to another culture may fail to parse and keep MinValue.
-                bonusHistory.lastUsed = System.DateTime.Parse(source.GetString("lastUsed"));
+                // Parsed in the invariant culture, as ToString writes it, so the text reads the same
+                // on a device of any culture.
+                bonusHistory.lastUsed = System.DateTime.Parse(source.GetString("lastUsed"), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (FormatException)
             {
@@ -58,7 +58,7 @@ public class BonusHistory
         return new JsonObject()
         {
             { "_t", (JSONValue)"BonusHistory" },
-            { "lastUsed", (JSONValue)this.lastUsed.ToString() },
+            { "lastUsed", (JSONValue)this.lastUsed.ToString(System.Globalization.CultureInfo.InvariantCulture) },
             { "chainedUse", (JSONValue)((long)this.chainedUse) },
             { "oneTimeAllowed", (JSONValue)this.oneTimeAllowed },
         };

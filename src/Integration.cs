@@ -322,8 +322,9 @@ class Integration : MonoBehaviour
             }));
             if (lightMode)
             {
-                // When light mode ends, the normal 20 s wait is used straight away.
-                if (lightModetimer != null && lightModetimer.IsEnded())
+                // When light mode ends, the normal 20 s wait is used straight away. A restarted loop
+                // has no timer of its own, so it ends light mode at once.
+                if (lightModetimer == null || lightModetimer.IsEnded())
                 {
                     Debug.Log("LightMode inactive");
                     lightMode = false;

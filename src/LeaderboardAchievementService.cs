@@ -80,7 +80,7 @@ public class LeaderboardAchievementService : MonoBehaviour
         string leaderboardName;
         // The key has the form "LEAD_" + upper-case campaign + index, e.g. campaign "forest" and
         // index 3 give "LEAD_FOREST3". When it is not found, the backend's id is tried.
-        if(leaderboards.TryGetValue("LEAD_" + campaign.ToUpper() + levelIndex, out leaderboardName))
+        if(leaderboards.TryGetValue("LEAD_" + campaign.ToUpperInvariant() + levelIndex, out leaderboardName))
         {
             ReportScore(score, leaderboardName);
         }

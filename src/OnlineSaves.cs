@@ -220,6 +220,9 @@ public class OnlineSaves : MonoBehaviour
 							if (!FitToken(localToken)) {
 								return;
 							}
+							// Freed before the answer is read, so no answer keeps later saves waiting; a retry
+							// takes a timer of its own.
+							saveTimer = null;
 							var serverSaveInfo = www.DecodeResponse(SaveLogInfo.Deserialize);
 							Debug.Log("SAVE: Remote save info:" + serverSaveInfo.saveHash + " but expected " + saveState.remoteSaveHash + " TODO:offer to choose between local/remote");								
 							if (saveTransactions.HasHash(serverSaveInfo.saveHash)) {
@@ -228,11 +231,12 @@ public class OnlineSaves : MonoBehaviour
 								SaveInfo.CollectSaveInfo(currentHash, saveState.remoteSaveHash, "unknown", desc, "remember_server_hash");
 								StartCoroutine(SaveProgressCoroutine(saveText, desc, currentHash, overwrite, format, deep + 1));
 							} else {
-								saveTimer = null;
 								SaveInfo.CollectSaveInfo(currentHash, saveState.remoteSaveHash, "unknown", desc, "cannot_remember");
 								Debug.Log("SAVE: nothing we can do.");
 							}
 						});
+					} else {
+						saveTimer = null;
 					}
                 } else {
 					SaveInfo.CollectSaveInfo(currentHash, saveState.remoteSaveHash, "unknown", ee.ToString(), "unknown_error");

@@ -211,7 +211,7 @@ PintHelper.PopMemberName();
 	{
 		SaveNiceDescription saveNiceDescription = new SaveNiceDescription ();
 		// Fields come in the order GetPackedNiceDescription writes them: the date and time first,
-		// then the device.
+		// then the device, then the level count.
 		string[] sa = descr.Split (';');
 		if (sa.Length > 0) {
 			saveNiceDescription.DateTime = sa [0];
@@ -220,6 +220,9 @@ PintHelper.PopMemberName();
 		}
 		if (sa.Length > 1) {
 			saveNiceDescription.Device = sa [1];
+		}
+		if (sa.Length > 2) {
+			int.TryParse (sa [2], out saveNiceDescription.LevelsCompleted);
 		}
 		return saveNiceDescription;
 	}

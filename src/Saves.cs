@@ -209,6 +209,7 @@ static class Saves
                 }
             } catch (Exception e) {
                 if (exceptions) {
+                    The.progress = null;
                     throw;
                 } else {
                 	Debug.LogError(e);

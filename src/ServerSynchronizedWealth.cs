@@ -103,7 +103,7 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
             {
                 // DateTime.Parse of the saved text keeps no UTC kind, even though the default
                 // comes from UtcNow.
-                serverSynchronizedWealth.lastHeartIncrease = System.DateTime.Parse(source.GetString("lastHeartIncrease"));
+                serverSynchronizedWealth.lastHeartIncrease = System.DateTime.Parse(source.GetString("lastHeartIncrease"), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (FormatException)
             {
@@ -118,7 +118,7 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
         {
             try
             {
-                serverSynchronizedWealth.LastHeartIncrease = System.DateTime.Parse(source.GetString("LastHeartIncrease"));
+                serverSynchronizedWealth.LastHeartIncrease = System.DateTime.Parse(source.GetString("LastHeartIncrease"), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (FormatException)
             {
@@ -165,10 +165,10 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
         }
         PintHelper.PopMemberName();
         PintHelper.PushMemberName("lastHeartIncrease");
-        jsonObject.Add("lastHeartIncrease", (JSONValue)this.lastHeartIncrease.ToString());
+        jsonObject.Add("lastHeartIncrease", (JSONValue)this.lastHeartIncrease.ToString(System.Globalization.CultureInfo.InvariantCulture));
         PintHelper.PopMemberName();
         PintHelper.PushMemberName("LastHeartIncrease");
-        jsonObject.Add("LastHeartIncrease", (JSONValue)this.LastHeartIncrease.ToString());
+        jsonObject.Add("LastHeartIncrease", (JSONValue)this.LastHeartIncrease.ToString(System.Globalization.CultureInfo.InvariantCulture));
         PintHelper.PopMemberName();
         return jsonObject;
     }

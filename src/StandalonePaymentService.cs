@@ -52,8 +52,10 @@ public abstract class StandalonePaymentService : AbstractPaymentService {
                     var wealths = request1.DecodeResponseArray<W>(W.DeserializeJson);                        
                     if (wealths != null) {
                         foreach (var w in wealths) {
-                            // Enum.Parse throws on an unknown type name; the catch below then
-                            // drops the remaining entries of this batch too.
+                            // A type name this game does not know is passed over.
+                            if (!Enum.IsDefined(typeof(WealthType), w.type)) {
+                                continue;
+                            }
                             var type = (WealthType) Enum.Parse(typeof(WealthType), w.type);
                             Debug.Log("W:" + w.balance + ": of " + w.type);
                             if (type == WealthType.BONUS_RUBIES) { // give bonus
