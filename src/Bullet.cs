@@ -28,7 +28,10 @@ class Bullet : MonoBehaviour {
 		while (!landed) {
 			var landedOn = MoveAndReflect();
 			if (landedOn != null) {
-				Land(landedOn);
+				// A refused landing ends the flight as a collected ball does.
+				if (!Land(landedOn)) {
+					Collect();
+				}
 				break;
 			}
 			
@@ -69,6 +72,7 @@ class Bullet : MonoBehaviour {
 
 
 	void Collect() {
+		The.gameLogic.DecObject();
 		Destroy(gameObject);
 	}
 
