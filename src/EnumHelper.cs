@@ -44,7 +44,7 @@ public static class EnumHelper {
       case ColorKind.Red1:
         return new Color(1.0f, 0.678f, 0.208f);
       case ColorKind.Yellow2:
-        return new Color(0.847f, 0.624f, 1.0f);
+        return new Color(1.0f, 0.922f, 0.016f);
       case ColorKind.Violet3:
         return new Color(0.588f, 0.761f, 1.0f);
     }
