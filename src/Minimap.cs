@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 public class Minimap: MonoBehaviour{
 	public CellConfigSprite spritePrefab;
@@ -70,8 +71,8 @@ public class Minimap: MonoBehaviour{
 		// map panel.
 		cells.Clear();
 
-		// Delete dummies
-		foreach (Transform child in GetMapPanel().transform) {
+		// Delete dummies, from a copy of the children: each one goes at once
+		foreach (Transform child in GetMapPanel().transform.Cast<Transform>().ToArray()) {
 			NGUITools.DestroyImmediate (child.gameObject);
 		}
 	}
