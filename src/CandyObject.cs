@@ -158,10 +158,14 @@ public abstract class CandyObject : MonoBehaviour
 
     public void SetCellRaw(Cell newCell)
     {
-        // An occupied cell is only logged; the new piece takes it anyway.
-        if (Cell != null && Cell.candy != null && Cell.candy != this)
+        // An occupied cell is only logged; the new piece takes it anyway, and leaves its old one.
+        if (newCell.candy != null && newCell.candy != this)
         {
-            Debug.LogError("Replacing candy " + Cell.candy + " with " + this + " at " + newCell);
+            Debug.LogError("Replacing candy " + newCell.candy + " with " + this + " at " + newCell);
+        }
+        if (Cell != null && Cell.candy == this)
+        {
+            Cell.candy = null;
         }
 
         Cell = newCell;
