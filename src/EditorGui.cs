@@ -245,6 +245,7 @@ public class EditorGui
 			if (GUILayout.Button ("-")) {
 				items.Remove (i);
 				save ();
+				GUILayout.EndHorizontal ();
 				break;
 			}
 			IntField ("Count", ref i.Count, save, null, true);
@@ -271,6 +272,7 @@ public class EditorGui
 				// After the removal the rest of the list is drawn again on the next GUI pass.
 				items.Remove (i);
 				save ();
+				GUILayout.EndHorizontal ();
 				break;
 			}
 			IntField ("Count", ref i.Count, save, null, true);
