@@ -262,12 +262,18 @@ public class LevelButtonNewUnity : MonoBehaviour
     /// </summary>
     internal void SetLevelIndex(int index)
     {
-        // Reset the highlight and completed overlays first; only the branch that applies turns its
-        // overlay back on. Each change to the completed overlay is followed by a collider and size
-        // refresh on the map.
+        // Reset the highlight (with the current level's pulse) and completed overlays first; only
+        // the branch that applies turns its overlay back on. Each change to the completed overlay
+        // is followed by a collider and size refresh on the map.
         if (!Application.isEditor || Application.isPlaying)
         {
             if (textureOnActive != null) NGUITools.SetActive(textureOnActive, false);
+            TweenScale pulse = icon.GetComponent<TweenScale>();
+            if (pulse != null)
+            {
+                pulse.enabled = false;
+                icon.transform.localScale = pulse.from;
+            }
             if (textureOnCompleted != null)
             {
                 NGUITools.SetActive(textureOnCompleted, false);
@@ -412,7 +418,7 @@ public class LevelButtonNewUnity : MonoBehaviour
             {
                 if (true)
                 {
-                    if (CampaignMapUnity.GetInstance() != null && CampaignMapUnity.GetInstance().dotPrefab != null)
+                    if (CampaignMapUnity.GetInstance() != null && CampaignMapUnity.GetInstance().dotPrefab != null && dots != null)
                     {
                         // Existing dots are renamed in order and reused before any new dot is
                         // created.
