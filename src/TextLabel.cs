@@ -11,7 +11,8 @@ public class TextLabel : MonoBehaviour
 
     /// <summary>
     /// When no meshes are assigned, collects the child TextMeshes and takes the font from the first
-    /// one. With characterSize 0 the meshes keep their own font and size.
+    /// one. With characterSize 0 the meshes keep their own font and size; with no font, only their
+    /// own font.
     /// </summary>
     private void Check()
     {
@@ -31,8 +32,11 @@ public class TextLabel : MonoBehaviour
             {
                 if (TextMesh != null)
                 {
-                    TextMesh.font = font;
-                    TextMesh.GetComponent<MeshRenderer>().material = font.material;
+                    if (font != null)
+                    {
+                        TextMesh.font = font;
+                        TextMesh.GetComponent<MeshRenderer>().material = font.material;
+                    }
                     TextMesh.characterSize = characterSize;
                 }
             }
@@ -101,7 +105,10 @@ public class TextLabel : MonoBehaviour
     {
         foreach (var TextMesh in TextMeshes)
         {
-            TextMesh.GetComponent<MeshRenderer>().enabled = false;
+            if (TextMesh != null)
+            {
+                TextMesh.GetComponent<MeshRenderer>().enabled = false;
+            }
         }
     }
 
@@ -109,7 +116,10 @@ public class TextLabel : MonoBehaviour
     {
         foreach (var TextMesh in TextMeshes)
         {
-            TextMesh.GetComponent<MeshRenderer>().enabled = true;
+            if (TextMesh != null)
+            {
+                TextMesh.GetComponent<MeshRenderer>().enabled = true;
+            }
         }
     }
 }
