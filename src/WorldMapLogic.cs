@@ -251,11 +251,17 @@ public class WorldMapLogic : MonoBehaviour {
     }
 
     /// <summary>
-    /// The lookup uses only the highest campaign key in the cache, not the campaign the friend was
-    /// in. A friend with no entry there gets (None, 0).
+    /// The lookup uses the highest campaign in the cache that holds this friend. A friend with no
+    /// entry gets (None, 0).
     /// </summary>
     static CampaignLevelIndex GetFriendLastKnownPosition(FriendInfo thisFriendInfo) {
-        Campaign maxCampaign = GetMaxCampaignFromList(new List<Campaign>(friendsPositions.Keys));
+        List<Campaign> campaigns = new List<Campaign>();
+        foreach (Campaign c in friendsPositions.Keys) {
+            if (friendsPositions[c].ContainsKey(thisFriendInfo.uid)) {
+                campaigns.Add(c);
+            }
+        }
+        Campaign maxCampaign = GetMaxCampaignFromList(campaigns);
 
         if (friendsPositions.ContainsKey(maxCampaign) && friendsPositions[maxCampaign].ContainsKey(thisFriendInfo.uid)) {
             int x = friendsPositions[maxCampaign][thisFriendInfo.uid];

@@ -120,7 +120,7 @@ public class WorldMapTests
 	}
 
 	/// A friend stands past its last level of the highest campaign it scored in, and slides there
-	/// from where it was last seen, looked up in the highest campaign seen only.
+	/// from where it was last seen, in the highest campaign it was seen in.
 	[Fact]
 	public void FriendsStandPastTheirLastLevelAndSlideFromWhereTheyWereLastSeen()
 	{
@@ -142,7 +142,7 @@ public class WorldMapTests
 		// The map has no Update levels: g stands nowhere, but is seen in Update.
 		Assert.Equal("none", Visit("g"));
 		state.levelScores["f"]["FirstCampaign"].Remove(4);
-		Assert.Equal("Level3 at Level3", Visit("f"));
+		Assert.Equal("Level3 at Level5", Visit("f"));
 		server.Stop();
 		PartnerSetup.SetPartner(PartnerKind.Nopay);
 		Friends.UpdateFriends(null);
