@@ -173,7 +173,7 @@ public class GameGui: MonoBehaviour{
 
 	public void AnimateStar(Vector2 globalPosition, System.Action callback) {
 		// The clone of starIcon flies from the cell to the icon in 0.5 s. The callback runs when
-		// it lands, then the clone is only hidden.
+		// it lands, then the clone goes.
 		var starAnimation = NGUITools.AddChild(starIcon.transform.parent.gameObject, starIcon.gameObject);
 		var oldPosition = GuiBase.SetPosition(globalPosition);
 		starAnimation.transform.position = new Vector3(oldPosition.x, oldPosition.y, starIcon.transform.position.z);
@@ -181,7 +181,7 @@ public class GameGui: MonoBehaviour{
 		tween.method = UITweener.Method.EaseIn;
 		EventDelegate.Set(tween.onFinished, () => {
 			callback();
-			NGUITools.SetActive(starAnimation, false);
+			Destroy(starAnimation);
 		}, true);
 	}
 
