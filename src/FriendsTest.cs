@@ -136,8 +136,7 @@ internal static class FriendsTest
         names.Add("Richard");
         names.Add("William");
         names.Add("Deborah");
-        // The integer Random.Range excludes its maximum, so the last entry is never picked.
-        return names[Random.Range(0, names.Count - 1)];
+        return names[Random.Range(0, names.Count)];
     }
 
     public static string GenerateRandomLastName()
@@ -158,7 +157,7 @@ internal static class FriendsTest
         lastNames.Add("Wallace");
         lastNames.Add("Gray");
         lastNames.Add("Williams");
-        return lastNames[Random.Range(0, lastNames.Count - 1)];
+        return lastNames[Random.Range(0, lastNames.Count)];
     }
 
     public static string GenerateRandomPhoto()
@@ -171,7 +170,7 @@ internal static class FriendsTest
         photos.Add("https://photos.example/profile/5.jpg");
         photos.Add("https://photos.example/profile/6.jpg");
         photos.Add("https://photos.example/profile/7.jpg");
-        return photos[Random.Range(0, photos.Count - 1)];
+        return photos[Random.Range(0, photos.Count)];
     }
 
     public static List<FriendInfo> GetRandomFriendInfos()
