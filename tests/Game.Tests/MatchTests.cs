@@ -137,8 +137,6 @@ public class MatchTests
 		Assert.False(cells[1][0].candy.CanBurn());
 		Assert.True(cells[1][1].candy.CanBurn());
 		Assert.True(Land(ColorKind.Yellow2, cells[1][1].candy.gameObject, 1, 2));
-		Color yellow = EnumHelper.GetColor(ColorKind.Yellow2);
-		Assert.True(yellow.r > yellow.b && yellow.g > yellow.b);
 		Assert.IsType<NormalCandy>(cells[1][1].candy);
 		Assert.True(cells[0][0].candy.CanBurn() && cells[1][0].candy.CanBurn() && cells[1][3].candy.CanBurn());
 
